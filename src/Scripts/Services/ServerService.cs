@@ -1,0 +1,6 @@
+public class ServerService : CSingleton
+{
+	public ServerService ()
+	{
+	}
+}
