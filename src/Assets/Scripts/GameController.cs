@@ -241,7 +241,7 @@ public class GameController : MonoBehaviour
       Everyplay.SetMetadata("coin", m_coinDropController.GetCoinGained());
     }
 
-    PlayerStatus.IncreaseGamePlayed();
+    PlayerStatus.IncreaseGamePlayed(1);
     int lastHighScore = Service.Get<ProfileService>().Self.highestScore;
     int secondsBeforeFreeGift = Mathf.Max(0, Service.Get<ProfileService>().Self.nextFreeGiftTime - (int)Utilities.CurrentTimeStamp);
     int secondsBeforeShowAds = 0;

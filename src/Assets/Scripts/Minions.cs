@@ -73,7 +73,7 @@ public class Minions : MonoBehaviour
             tomb.transform.parent = m_minionParent;
             tomb.transform.localPosition = Vector3.zero;
             tomb.transform.localScale = Vector3.one;
-            tomb.GetComponent<Minion>().Init();
+            tomb.GetComponent<Minion>().Init(false);
             tomb.SetActive(false);
 
             m_allMinions.Add(id, tomb);

@@ -1,3 +1,4 @@
+using UnityExtensions;
 public class LoginFBController : PopupController
 {
     public void OnLoginFB()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityExtensions;
 
 public class GiftController : PopupController
 {
@@ -53,7 +54,7 @@ public class GiftController : PopupController
 		int num2;
 		GameStatus.GetRandomFreeGift(Service.Get<ProfileService>().Self.freeGiftCount, out num, out num2);
 		this.m_rewardAmount.text = string.Format("{0} {1}", num.Format(), Text.Get("Result_Gold").FixForArabic());
-		ProfileService.Player self = Service.Get<ProfileService>().Self;
+		UserProfile self = Service.Get<ProfileService>().Self;
 		self.coins += num;
 		this.m_waitSeconds = num2;
 		Service.Get<ProfileService>().Self.freeGiftCount++;
@@ -64,7 +65,7 @@ public class GiftController : PopupController
 
 	public override void Close()
 	{
-		this.CloseWithEvent(delegate(params object[] p1)
+		this.CloseWithEvent(delegate(object[] p1)
 		{
 			this.m_callback.InvokeEvent(new object[]
 			{

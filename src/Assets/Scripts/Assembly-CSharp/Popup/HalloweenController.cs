@@ -2,7 +2,7 @@ public class HalloweenController : PopupController
 {
 	public void Claim()
 	{
-		this.CloseWithEvent(delegate(params object[] p)
+		this.CloseWithEvent(delegate(object[] p)
 		{
 			this.TryGetHalloweenCostume();
 		}, string.Empty);
@@ -13,7 +13,7 @@ public class HalloweenController : PopupController
 		int halloweenCostumeId = GameStatus.HalloweenCostumeId;
 		Service.Get<ProfileService>().Self.unlockedCostumes.Add(halloweenCostumeId);
 		Service.Get<ProfileService>().Self.selectedCostumeId = halloweenCostumeId;
-		Service.Get<PopupService>().ShowSpecialCostume().Open(delegate(params object[] action)
+		Service.Get<PopupService>().ShowSpecialCostume().Open(delegate(object[] action)
 		{
 			ButtonController.FindObjectOfType<ButtonController>().OpenCostumeList(GameStatus.HalloweenCostumeId);
 		});

@@ -1,0 +1,24 @@
+// Small value pairs and quadruples of the game's tables (GameStatus, Minions).
+public class Tuple<T1, T2>
+{
+    public T1 _1;
+    public T2 _2;
+
+    public static Tuple<T1, T2> Of(T1 first, T2 second)
+    {
+        return new Tuple<T1, T2> { _1 = first, _2 = second };
+    }
+}
+
+public class Tuple<T1, T2, T3, T4>
+{
+    public T1 _1;
+    public T2 _2;
+    public T3 _3;
+    public T4 _4;
+
+    public static Tuple<T1, T2, T3, T4> Of(T1 first, T2 second, T3 third, T4 fourth)
+    {
+        return new Tuple<T1, T2, T3, T4> { _1 = first, _2 = second, _3 = third, _4 = fourth };
+    }
+}

@@ -1,0 +1,1 @@
+public enum ButtonControl { Left, Center, Right }

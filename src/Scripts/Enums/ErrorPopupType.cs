@@ -1,0 +1,1 @@
+public enum ErrorPopupType { One, Two, Three }

@@ -1,0 +1,1 @@
+public enum RequestType { GET, POST }

@@ -1,0 +1,1 @@
+public enum RewardType { HeadStart, ExtraLife }

@@ -1,0 +1,29 @@
+using System;
+
+namespace UnityExtensions
+{
+    public static class EnumExtension
+    {
+        // By name ("Rock", "Left", "Inbox_Misc").
+        public static T ToEnum<T>(this string name) where T : struct, Enum
+        {
+            return Enum.Parse<T>(name);
+        }
+
+        public static T ToEnum<T>(this int value) where T : struct, Enum
+        {
+            return (T)Enum.ToObject(typeof(T), value);
+        }
+
+        // A one-letter name: 'r' -> rps.r.
+        public static T ToEnum<T>(this char letter) where T : struct, Enum
+        {
+            return Enum.Parse<T>(letter.ToString());
+        }
+
+        public static int ToInt(this Enum value)
+        {
+            return Convert.ToInt32(value);
+        }
+    }
+}

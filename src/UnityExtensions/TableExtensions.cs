@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+
+namespace UnityExtensions
+{
+    // The game's data tables: one row a line, cells split by a separator.
+    public static class TableExtensions
+    {
+        private static readonly Regex s_jsonNumber = new Regex(@"^-?(0|[1-9][0-9]*)(\.[0-9]+)?([eE][+-]?[0-9]+)?$");
+
+        // Rows of cells; empty lines are skipped and a line's trailing '\r' is dropped.
+        public static string[][] Parse(this string text, string separator)
+        {
+            List<string[]> rows = new List<string[]>();
+            foreach (string line in text.Split('\n'))
+            {
+                string row = line.TrimEnd('\r');
+                if (row.Length > 0)
+                {
+                    rows.Add(row.Split(separator));
+                }
+            }
+            return rows.ToArray();
+        }
+
+        // One JSON object a row below the header row, keyed by the header's cells: cells that read as JSON numbers
+        // become numbers, the others strings.
+        public static BetterList<string> GetJsonFromTable(this string[][] table, int headerRow)
+        {
+            string[] header = table[headerRow];
+            BetterList<string> objects = new BetterList<string>();
+            for (int i = headerRow + 1; i < table.Length; i++)
+            {
+                List<string> fields = new List<string>();
+                for (int j = 0; j < header.Length && j < table[i].Length; j++)
+                {
+                    string cell = table[i][j];
+                    fields.Add(JsonSerializer.Serialize(header[j]) + ":" + (s_jsonNumber.IsMatch(cell) ? cell : JsonSerializer.Serialize(cell)));
+                }
+                objects.Add("{" + string.Join(",", fields) + "}");
+            }
+            return objects;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for NGUI's TweenScale: changes an object's local scale over frames.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+    public Vector3 from = Vector3.one;
+    public Vector3 to = Vector3.one;
+
+    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+    {
+        TweenScale tween = Begin<TweenScale>(go, duration);
+        tween.from = go.transform.localScale;
+        tween.to = scale;
+        tween.FinishIfInstant();
+        return tween;
+    }
+
+    protected override void OnUpdate(float factor)
+    {
+        transform.localScale = from + (to - from) * factor;
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for Unity's UnityEngine.BoxCollider: a Collider.
+namespace UnityEngine
+{
+    public class BoxCollider : Collider { }
+}

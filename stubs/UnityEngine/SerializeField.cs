@@ -1,0 +1,8 @@
+// Stand-in for Unity's UnityEngine.SerializeField: marks a private field as saved with its object (prefab settings, Instantiate copies).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+}
