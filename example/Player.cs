@@ -58,8 +58,18 @@ public class Player
 				Host.Frame();
 				m_out.WriteLine("touched {0} {1}", x, y);
 				break;
+			case "swipe":
+				Host.SetPointer(float.Parse(args[1]), float.Parse(args[2]), true);
+				Press(args[5], null);
+				Host.SetPointer(float.Parse(args[3]), float.Parse(args[4]), true);
+				Host.Frame();
+				Host.SetPointer(float.Parse(args[3]), float.Parse(args[4]), false);
+				Press(args[6], null);
+				m_out.WriteLine("swiped {0} {1} to {2} {3}", args[1], args[2], args[3], args[4]);
+				break;
 			case "wait": Host.Run(float.Parse(args[1])); m_out.WriteLine("waited {0} s", args[1]); break;
 			case "show": m_out.Write(Show()); break;
+			case "sprites": Sprites(args[1]); break;
 			case "pause": Host.Pause(true); m_out.WriteLine("paused"); break;
 			case "resume": Host.Pause(false); Host.Frame(); m_out.WriteLine("resumed"); break;
 			case "quit": m_out.WriteLine("quit"); return false;
@@ -136,13 +146,25 @@ public class Player
 		return path;
 	}
 
+	/// <summary>The enabled sprites under an active object: path, sprite name and local position.</summary>
+	void Sprites(string objectName)
+	{
+		GameObject root = FindObject(objectName);
+		if (root == null) { m_out.WriteLine("no active object " + objectName); return; }
+		foreach (UISprite sprite in root.GetComponentsInChildren<UISprite>().Where(s => s.enabled))
+		{
+			Vector3 p = sprite.transform.localPosition;
+			m_out.WriteLine("{0}: {1} at {2} {3}", Path(sprite.gameObject), sprite.spriteName, p.x, p.y);
+		}
+	}
+
 	/// <summary>The screen as text: the open popups, then each active label's object path and text.</summary>
 	public string Show()
 	{
 		StringBuilder text = new StringBuilder();
 		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy))
 		{
-			PopupController popup = go.GetComponent<PopupController>();
+			Component popup = (Component)go.GetComponent<PopupController>() ?? go.GetComponent<TabPanelController>();
 			if (popup != null) text.AppendLine("popup: " + Path(go) + " (" + popup.GetType().Name + ")");
 		}
 		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy))

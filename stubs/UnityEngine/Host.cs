@@ -118,8 +118,14 @@ namespace UnityEngine
         /// <summary>Host call (not Unity API): OnApplicationPause(paused) on every live script.</summary>
         public static void Pause(bool paused) => CallAll("OnApplicationPause", false, paused);
 
-        /// <summary>Host call (not Unity API): OnApplicationQuit on every live script.</summary>
-        public static void Quit() => CallAll("OnApplicationQuit", false);
+        /// <summary>Host call (not Unity API): OnApplicationQuit on every live script, then, as the player ends, every
+        /// object is destroyed (OnDisable, OnDestroy), kept ones too.</summary>
+        public static void Quit()
+        {
+            CallAll("OnApplicationQuit", false);
+            foreach (GameObject go in s_objects.ToArray())
+                if (go.transform.parent == null) Object.Destroy(go);
+        }
 
         /// <summary>Host call (not Unity API): a component type by its simple name (or full name) in the loaded assemblies,
         /// loading "Assembly-CSharp" first if it is there; null if none.</summary>

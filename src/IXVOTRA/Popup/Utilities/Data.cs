@@ -150,7 +150,6 @@ public class Data
         if (score > Service.Get<ProfileService>().Self.highestScore)
         {
             Service.Get<ProfileService>().Self.highestScore = score;
-            Service.Get<ProfileService>().Self.highestWave = wave;
         }
         ++Service.Get<ProfileService>().Self.totalGame;
         Service.Get<ProfileService>().Self.totalEarnings += coins;

@@ -77,6 +77,11 @@ public class SpecialCostumeController : PopupController
 
 	public void Share()
 	{
+		Service.Get<SoundService>().Play(Sound.ClickButton, 0.7f, SoundOpt.None, string.Empty, true, 1f, 128);
+		Service.Get<ImageService>().GetScreenshot(delegate(Texture2D texture)
+		{
+			Service.Get<PopupService>().ShowSharePopup().Init(this.m_name.text, string.Empty, texture, null);
+		});
 	}
 
 	private IEnumerator SaveScreenshotCoroutine(Texture2D texture)

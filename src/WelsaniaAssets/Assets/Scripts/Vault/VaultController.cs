@@ -122,6 +122,7 @@ public class VaultController : PopupController {
             }));
         }
 		else if (m_costumeId != 0) {
+			Service.Get<ProfileService>().Self.unlockedCostumes.Add(m_costumeId);
 			CloseWithEvent(new MXAction(delegate(object[] p) {
 				Service.Get<ProfileService>().Self.selectedCostumeId = m_costumeId;
 				Service.Get<PopupService>().ShowSpecialCostume().Open(m_closeAction);

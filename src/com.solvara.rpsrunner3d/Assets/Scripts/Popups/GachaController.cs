@@ -132,6 +132,11 @@ public class GachaController : PopupController
 
     public void Share()
     {
+        Service.Get<SoundService>().Play(Sound.ClickButton, 0.7f, SoundOpt.None, string.Empty, true, 1.0f);
+        Service.Get<ImageService>().GetScreenshot(new MXAction<Texture2D>(texture =>
+        {
+            Service.Get<PopupService>().ShowSharePopup().Init(m_name.text, string.Empty, texture, null);
+        }));
     }
 
     #endregion

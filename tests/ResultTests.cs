@@ -1,0 +1,299 @@
+using System;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+// Death and the result (JOBS.md 5), the vault (6), the trial offer and suggestion (12), the Halloween gift (16) and the
+// special minion with screenshots and sharing (17), played through the example's Player.
+public class ResultTests
+{
+	// Boots a player who has run before (so no tutorial) and owns the Halloween costume unless the setup says otherwise.
+	static GameSession Boot(Action<UserProfile> setup = null)
+	{
+		GameSession game = new GameSession();
+		UserProfile self = GameSession.Self;
+		self.hasRunned = true;
+		self.unlockedCostumes.Add(GameStatus.HalloweenCostumeId);
+		if (setup != null) setup(self);
+		return game;
+	}
+
+	static void Until(Func<bool> done, float seconds = 30f)
+	{
+		for (int frame = 0; !done(); frame++)
+		{
+			Assert.True(frame < seconds * 60, "timed out");
+			Host.Frame();
+		}
+	}
+
+	static bool Active(string name) { return Host.Objects.Any(o => o.name == name && o.activeInHierarchy); }
+
+	static string Label(string name) { return Host.Objects.Last(o => o.name == name).GetComponent<UILabel>().text; }
+
+	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	// Taps the button that beats (or, to lose, is beaten by) the next enemy, each frame, until the condition holds.
+	static void Play(GameSession game, bool win, Func<bool> until, float seconds = 120f)
+	{
+		Until(() =>
+		{
+			if (GameStatus.State == GameState.Running)
+			{
+				int enemy = int.Parse(Find<Minions>().GetNextEnemy().name);
+				game.Run("press ButtonController.OnRPSButton " + (RPS)((enemy + (win ? 1 : 2)) % 3));
+			}
+			return until();
+		}, seconds);
+	}
+
+	static void Lose(GameSession game) { Play(game, false, () => GameStatus.State == GameState.Dead); }
+
+	static void ToResult(GameSession game)
+	{
+		Lose(game);
+		Until(() => Find<ReviveController>() != null);   // the video revive, left to time out
+		Until(() => Active("Result") || Find<HighScoreController>() != null);
+	}
+
+	[Fact]
+	public void ANewBestShowsTheHeadStartProgressThenTheResultAndBackGoesToTheMenu()
+	{
+		using (GameSession game = Boot())
+		{
+			game.Run("press ButtonController.OnReadyToRun");
+			Play(game, true, () => Label("m_ingameWaveValue") == "7");
+			ToResult(game);
+			Assert.Contains("more to beat your best", game.Run("show") + Label("m_desc"));
+			Assert.NotNull(Find<HighScoreController>());
+			Assert.True(Active("m_headstartObj"));
+			Assert.Equal("(1)", Label("m_headstartKills"));
+			game.Run("wait 4", "press HighScoreController.ScreenShot", "wait 1");
+			Assert.Equal("(2)", Label("m_headstartKills"));
+			Assert.Single(Directory.GetFiles(Path.Combine(game.DataPath, "Gallery"), "*.png"));
+			string screen = game.Run("press HighScoreController.Close", "wait 1", "show");
+			Assert.Contains("Result/m_wave: 6", screen);
+			Assert.Contains("Banner1/m_text: Free gift!", screen);
+			Assert.Contains("Banner2/m_text: Watch a video for 200 coins", screen);
+			Assert.Equal(6, GameSession.Self.highestWave);
+			Assert.Equal(1, GameSession.Self.totalGame);
+			game.Run("press ButtonController.OnBackToMenu", "wait 1");
+			Assert.False(Active("Result"));
+			Assert.Equal(GameState.MainMenu, GameStatus.State);
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void FullVaultProgressOpensTheVaultAndItsSpinGivesTheReward()
+	{
+		using (GameSession game = Boot(self => { self.vaultProgress = 299; self.highestScore = 500; }))
+		{
+			game.Run("press ButtonController.OnReadyToRun");
+			Lose(game);
+			Until(() => Find<ReviveController>() != null);
+			game.Run("press ReviveController.Revive");
+			Assert.Equal(300, GameSession.Self.vaultProgress);   // a video revive adds 50, up to 300
+			Lose(game);
+			Until(() => Find<VaultController>() != null);
+			game.Run("press VaultController.Spin Btn_Spin");
+			Until(() => Find<RewardController>() != null || Find<GiftController>() != null || Find<SpecialCostumeController>() != null, 10);
+			UserProfile self = GameSession.Self;
+			Assert.Equal(0, self.vaultProgress);
+			if (Find<SpecialCostumeController>() != null)
+				Assert.Contains(self.selectedCostumeId, self.unlockedCostumes);
+			else if (Find<RewardController>() != null)
+				Assert.Equal(1, self.headStartCount + self.lifeCount);
+			else
+				Assert.True(self.coins >= 100);
+			game.Run("press PopupController.Close", "wait 1");
+			Assert.True(Active("Result"));
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheTrialCostumeIsOfferedAtTheResultUnpaidAndACostumeIsSuggested()
+	{
+		using (GameSession game = Boot(self => { self.trialId = 15; self.highestScore = 500; self.nextFreeGiftTime = int.MaxValue; }))
+		{
+			game.Run("press ButtonController.OnReadyToRun");
+			ToResult(game);
+			string screen = game.Run("show");
+			Assert.Contains("m_trialOffer/m_name: " + Text.Get("Minion_015"), screen);
+			Assert.Contains("m_trialOffer/m_price: 0.99 USD", screen);
+			game.Run("press ButtonController.BuyTrialCostume");
+			Assert.Contains("Purchase sg.lanmenix.rpsrunner.costume015", ADAppstoreManager.Requests);
+			Assert.DoesNotContain(15, GameSession.Self.unlockedCostumes);
+			Assert.True(Active("Result"));
+
+			GameSession.Self.InvalidTrial();
+			game.Run("press ButtonController.OnWatchVideo", "wait 1");
+			for (int i = 0; i < 50 && !Active("m_suggestion"); i++) Find<ButtonController>().ShowButtons();
+			int suggested = GameStatus.CostumeMap.Keys.Single(id => Label("m_text") == Text.Get("Popup_Costume").Replace("{0}", Text.Get(string.Format("Minion_{0:000}", id))));
+			Assert.DoesNotContain(suggested, GameSession.Self.unlockedCostumes);
+			Assert.NotEqual(0f, GameStatus.GetCostume(suggested).IAP);
+			game.Run("press ButtonController.OnBuyCostume", "wait 1");
+			Assert.Equal(Text.Get(string.Format("Minion_{0:000}", suggested)), Label("m_currentName"));
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void TheHalloweenGiftAfterARunIsClaimedSelectedAndShownInTheCostumeList()
+	{
+		using (GameSession game = Boot(self => { self.unlockedCostumes.Remove(GameStatus.HalloweenCostumeId); self.highestScore = 500; }))
+		{
+			GameStatus.ShownHalloweenPopup = false;
+			game.Run("press ButtonController.OnReadyToRun");
+			ToResult(game);
+			game.Run("press ButtonController.OnBackToMenu", "wait 1", "press HalloweenController.Claim", "wait 1");
+			Assert.Equal(Text.Get("Minion_029"), Label("m_name"));
+			Assert.Equal(29, GameSession.Self.selectedCostumeId);
+			Assert.Contains("29]", PlayerPrefs.GetString("playerProfile"));
+			game.Run("press SpecialCostumeController.Close", "wait 1");
+			Assert.NotNull(Find<CostumeController>());
+			Assert.Equal(Text.Get("Minion_029"), Label("m_currentName"));
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	[Fact]
+	public void KillingTheSpecialEnemyUnlocksItsMinionAndItsPagesSaveAndShareScreenshots()
+	{
+		using (GameSession game = Boot(self =>
+		{
+			self.unlockedCostumes.Add(2);
+			self.selectedCostumeId = 2;
+			self.highestWave = 20;   // a head start of 8 waves in Fury kills past the Tumbleweed (enemy 35 to 45)
+			self.highestScore = 500;
+			self.coins = 1250;
+		}))
+		{
+			game.Run("press MainMenuButtonsController.OnHeadStart", "press ButtonController.OnReadyToRun");
+			Until(() => Find<Minions>().GetKilledSpecialCostumeId() == 100, 120);
+			ToResult(game);
+			game.Run("press ButtonController.OnBackToMenu", "wait 1");
+			Assert.Equal(100, GameSession.Self.selectedCostumeId);
+			Assert.Contains(100, GameSession.Self.unlockedCostumes);
+			Assert.Equal(Text.Get("Minion_100"), Label("m_name"));
+
+			game.Run("press SpecialCostumeController.ScreenShot", "wait 1", "press SpecialCostumeController.Share", "wait 1");
+			byte[] png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(game.DataPath, "Gallery"), "*.png").Single());
+			Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+			Assert.Equal(Text.Get("Minion_100"), Label("m_title"));
+			game.Run("press SharePopupController.OnShare");
+			Assert.Contains("API POST me/photos", FB.Calls);
+
+			game.Run("press SharePopupController.Close", "press SpecialCostumeController.Close", "wait 1",
+				"press ButtonController.OnGachaCostume", "press GachaController.OnGacha", "wait 3", "press GachaController.Share", "wait 1");
+			Assert.Equal(Label("m_name"), Label("m_title"));
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	// The revive choices in their order: the Santa costume once, then the extra life once, then one video; then the result.
+	[Fact]
+	public void ReviveBySantaThenExtraLifeThenVideoThenTheResult()
+	{
+		using (GameSession game = Boot(self =>
+		{
+			self.unlockedCostumes.Add(GameStatus.SantaCostumeId);
+			self.selectedCostumeId = GameStatus.SantaCostumeId;
+			self.highestScore = 500;
+			self.coins = 150;
+		}))
+		{
+			game.Run("press MainMenuButtonsController.OnExtraLife", "press ButtonController.OnReadyToRun");
+			AdsController ads = Find<AdsController>();
+			for (int revive = 0; revive < 2; revive++)
+			{
+				Lose(game);
+				Until(() => GameStatus.State == GameState.Running);
+				Assert.Null(Find<ReviveController>());
+				Assert.False(GameStatus.CanUseSanta);
+				Assert.Equal(revive == 0, GameStatus.HasExtraLife);
+			}
+			Lose(game);
+			Until(() => Find<ReviveController>() != null);
+			game.Run("press ReviveController.Revive");
+			Assert.Equal(1, ads.VideosShown);
+			Assert.Equal(50, GameSession.Self.vaultProgress);
+			Until(() => GameStatus.State == GameState.Running && !GameStatus.FuryMode, 60);
+			Lose(game);
+			Until(() => Active("Result"), 5);
+			Assert.False(GameStatus.CanUseVideo);
+			Assert.Equal(1, ads.VideosShown);
+		}
+	}
+
+	// The rate popup comes with the result of every 10th game, until the player has rated.
+	[Fact]
+	public void TheRatePopupComesEveryTenthGameUntilRated()
+	{
+		using (GameSession game = Boot(self => self.highestScore = 500))
+		{
+			foreach (int played in new[] { 9, 10, 19 })
+			{
+				PlayerPrefs.SetInt("game", played);
+				if (played == 19) PlayerStatus.SetRated();
+				game.Run("press ButtonController.OnReadyToRun");
+				ToResult(game);
+				Assert.Equal(played == 9, Find<RatePopupController>() != null);
+				game.Run("press PopupController.Close", "wait 1", "press ButtonController.OnBackToMenu", "wait 1");
+			}
+			Assert.Equal(20, PlayerStatus.GetGamePlayed());
+		}
+	}
+
+	// GameStatus.OpenVault: one reward a spin, 36% head start, 36% extra life, 11% coins, 17% a costume not owned
+	// (Fury, Halloween or Santa); coins instead when all of those are owned.
+	[Fact]
+	public void TheVaultGivesOneRewardByItsOddsAndOnlyCostumesNotOwned()
+	{
+		using (GameSession game = Boot())
+		{
+			BetterList<int> owned = GameSession.Self.unlockedCostumes;
+			int[] counts = new int[4];
+			for (int seed = 0; seed < 4000; seed++)
+			{
+				UnityEngine.Random.InitState(seed);
+				int headStart, life, coin, costume;
+				GameStatus.OpenVault(out headStart, out life, out coin, out costume);
+				int[] reward = { headStart, life, coin, costume };
+				Assert.Equal(1, reward.Count(r => r != 0));
+				for (int i = 0; i < 4; i++) if (reward[i] != 0) counts[i]++;
+				Assert.Contains(coin, new[] { 0, 100, 150, 200, 300, 350 });
+				Assert.True(costume == 0 || costume >= 15 && costume <= 37 && !owned.Contains(costume));
+			}
+			Assert.InRange(counts[0], 1340, 1540);
+			Assert.InRange(counts[1], 1340, 1540);
+			Assert.InRange(counts[2], 340, 540);
+			Assert.InRange(counts[3], 580, 780);
+
+			for (int id = 15; id <= 36; id++) owned.Add(id);
+			int santa = 0, coins = 0;
+			for (int seed = 0; seed < 400; seed++)
+			{
+				UnityEngine.Random.InitState(seed);
+				int headStart, life, coin, costume;
+				GameStatus.OpenVault(out headStart, out life, out coin, out costume);
+				Assert.True(costume == 0 || costume == GameStatus.SantaCostumeId);
+				if (costume != 0) santa++;
+			}
+			owned.Add(GameStatus.SantaCostumeId);
+			for (int seed = 0; seed < 400; seed++)
+			{
+				UnityEngine.Random.InitState(seed);
+				int headStart, life, coin, costume;
+				GameStatus.OpenVault(out headStart, out life, out coin, out costume);
+				Assert.Equal(0, costume);
+				if (coin != 0) coins++;
+			}
+			Assert.InRange(santa, 40, 100);
+			Assert.InRange(coins, 80, 150);
+		}
+	}
+}
