@@ -17,6 +17,7 @@ public class MenuPopupTests
 	{
 		using (GameSession game = new GameSession())
 		{
+			ADAppstoreManager.Requests.Clear();
 			GameSession.Self.unlockedCostumes.Add(5);
 			string screen = game.Run("press ButtonController.OnCostumes", "wait 1", "show");
 			Assert.Contains("m_currentName: Classic Minion", screen);
@@ -71,6 +72,7 @@ public class MenuPopupTests
 	{
 		using (GameSession game = new GameSession())
 		{
+			ADAppstoreManager.Requests.Clear();
 			GameSession.Self.coins = 599;
 			string screen = game.Run("press ButtonController.OnFuryUpgrade", "wait 1", "press FuryController.OnUpgradeByCoins",
 				"press FuryController.OnUpgradeByIap", "show");

@@ -12,10 +12,12 @@ public class ResultTests
 	// Boots a player who has run before (so no tutorial) and owns the Halloween costume unless the setup says otherwise.
 	static GameSession Boot(Action<UserProfile> setup = null)
 	{
+		GameStatus.TutorialMode = GameStatus.FuryMode = false;
 		GameSession game = new GameSession();
 		UserProfile self = GameSession.Self;
 		self.hasRunned = true;
 		self.unlockedCostumes.Add(GameStatus.HalloweenCostumeId);
+		PlayerStatus.SetFuryFilled();   // no Fury lesson
 		if (setup != null) setup(self);
 		return game;
 	}
@@ -31,7 +33,13 @@ public class ResultTests
 
 	static bool Active(string name) { return Host.Objects.Any(o => o.name == name && o.activeInHierarchy); }
 
-	static string Label(string name) { return Host.Objects.Last(o => o.name == name).GetComponent<UILabel>().text; }
+	// The text of the active label whose path ends with the given one.
+	static string Label(string path)
+	{
+		return Host.Objects.Last(o => o.activeInHierarchy && PathOf(o).EndsWith("/" + path)).GetComponent<UILabel>().text;
+	}
+
+	static string PathOf(GameObject o) { return o.transform.parent == null ? o.name : PathOf(o.transform.parent.gameObject) + "/" + o.name; }
 
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
@@ -65,9 +73,10 @@ public class ResultTests
 		{
 			game.Run("press ButtonController.OnReadyToRun");
 			Play(game, true, () => Label("m_ingameWaveValue") == "7");
-			ToResult(game);
-			Assert.Contains("more to beat your best", game.Run("show") + Label("m_desc"));
-			Assert.NotNull(Find<HighScoreController>());
+			Lose(game);
+			Until(() => Find<ReviveController>() != null);
+			Assert.Equal("Only 1 more to beat your best, keep going?", Label("m_reviveController/m_desc"));
+			Until(() => Find<HighScoreController>() != null, 10);
 			Assert.True(Active("m_headstartObj"));
 			Assert.Equal("(1)", Label("m_headstartKills"));
 			game.Run("wait 4", "press HighScoreController.ScreenShot", "wait 1");
@@ -96,6 +105,7 @@ public class ResultTests
 			Until(() => Find<ReviveController>() != null);
 			game.Run("press ReviveController.Revive");
 			Assert.Equal(300, GameSession.Self.vaultProgress);   // a video revive adds 50, up to 300
+			Until(() => GameStatus.State == GameState.Running);
 			Lose(game);
 			Until(() => Find<VaultController>() != null);
 			game.Run("press VaultController.Spin Btn_Spin");
@@ -103,7 +113,7 @@ public class ResultTests
 			UserProfile self = GameSession.Self;
 			Assert.Equal(0, self.vaultProgress);
 			if (Find<SpecialCostumeController>() != null)
-				Assert.Contains(self.selectedCostumeId, self.unlockedCostumes);
+				Assert.True(self.unlockedCostumes.Contains(self.selectedCostumeId));
 			else if (Find<RewardController>() != null)
 				Assert.Equal(1, self.headStartCount + self.lifeCount);
 			else
@@ -126,14 +136,14 @@ public class ResultTests
 			Assert.Contains("m_trialOffer/m_price: 0.99 USD", screen);
 			game.Run("press ButtonController.BuyTrialCostume");
 			Assert.Contains("Purchase sg.lanmenix.rpsrunner.costume015", ADAppstoreManager.Requests);
-			Assert.DoesNotContain(15, GameSession.Self.unlockedCostumes);
+			Assert.False(GameSession.Self.unlockedCostumes.Contains(15));
 			Assert.True(Active("Result"));
 
 			GameSession.Self.InvalidTrial();
 			game.Run("press ButtonController.OnWatchVideo", "wait 1");
 			for (int i = 0; i < 50 && !Active("m_suggestion"); i++) Find<ButtonController>().ShowButtons();
-			int suggested = GameStatus.CostumeMap.Keys.Single(id => Label("m_text") == Text.Get("Popup_Costume").Replace("{0}", Text.Get(string.Format("Minion_{0:000}", id))));
-			Assert.DoesNotContain(suggested, GameSession.Self.unlockedCostumes);
+			int suggested = GameStatus.CostumeMap.Keys.Single(id => Label("m_suggestion/m_text") == Text.Get("Popup_Costume").Replace("{0}", Text.Get(string.Format("Minion_{0:000}", id))));
+			Assert.False(GameSession.Self.unlockedCostumes.Contains(suggested));
 			Assert.NotEqual(0f, GameStatus.GetCostume(suggested).IAP);
 			game.Run("press ButtonController.OnBuyCostume", "wait 1");
 			Assert.Equal(Text.Get(string.Format("Minion_{0:000}", suggested)), Label("m_currentName"));
@@ -150,7 +160,7 @@ public class ResultTests
 			game.Run("press ButtonController.OnReadyToRun");
 			ToResult(game);
 			game.Run("press ButtonController.OnBackToMenu", "wait 1", "press HalloweenController.Claim", "wait 1");
-			Assert.Equal(Text.Get("Minion_029"), Label("m_name"));
+			Assert.Equal(Text.Get("Minion_029"), Label("SpecialCostume(Clone)/m_name"));
 			Assert.Equal(29, GameSession.Self.selectedCostumeId);
 			Assert.Contains("29]", PlayerPrefs.GetString("playerProfile"));
 			game.Run("press SpecialCostumeController.Close", "wait 1");
@@ -177,8 +187,8 @@ public class ResultTests
 			ToResult(game);
 			game.Run("press ButtonController.OnBackToMenu", "wait 1");
 			Assert.Equal(100, GameSession.Self.selectedCostumeId);
-			Assert.Contains(100, GameSession.Self.unlockedCostumes);
-			Assert.Equal(Text.Get("Minion_100"), Label("m_name"));
+			Assert.True(GameSession.Self.unlockedCostumes.Contains(100));
+			Assert.Equal(Text.Get("Minion_100"), Label("SpecialCostume(Clone)/m_name"));
 
 			game.Run("press SpecialCostumeController.ScreenShot", "wait 1", "press SpecialCostumeController.Share", "wait 1");
 			byte[] png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(game.DataPath, "Gallery"), "*.png").Single());
@@ -187,9 +197,49 @@ public class ResultTests
 			game.Run("press SharePopupController.OnShare");
 			Assert.Contains("API POST me/photos", FB.Calls);
 
-			game.Run("press SharePopupController.Close", "press SpecialCostumeController.Close", "wait 1",
+			game.Run("press SharePopupController.Close", "wait 1", "press SpecialCostumeController.Close", "wait 1",
 				"press ButtonController.OnGachaCostume", "press GachaController.OnGacha", "wait 3", "press GachaController.Share", "wait 1");
-			Assert.Equal(Label("m_name"), Label("m_title"));
+			Assert.Equal(Label("m_resultPage/m_name"), Label("Share(Clone)/m_title"));
+			Assert.Empty(Host.Errors);
+		}
+	}
+
+	// VaultController's spin: each reward reaches the profile and opens its popup, whose close hands back to the result.
+	[Fact]
+	public void EachVaultRewardReachesTheProfileAndItsPopup()
+	{
+		using (GameSession game = Boot())
+		{
+			UserProfile self = GameSession.Self;
+			int closed = 0;
+			// costume, coin, head start, extra life
+			foreach (int[] reward in new[] { new[] { 0, 150, 0, 0 }, new[] { 0, 0, 1, 0 }, new[] { 0, 0, 0, 1 }, new[] { 16, 0, 0, 0 } })
+			{
+				self.vaultProgress = 300;
+				self.headStartCount = self.lifeCount = 0;
+				Service.Get<PopupService>().ShowVault().OpenWithReward(reward[0], reward[1], reward[2], reward[3], p => closed++);
+				game.Run("press VaultController.Spin Btn_Spin", "wait 7");
+				Assert.Equal(0, self.vaultProgress);
+				if (reward[1] != 0)
+				{
+					Assert.Equal(150, self.coins);
+					Assert.Equal("150 " + Text.Get("Result_Gold"), Label("m_rewardAmount"));
+				}
+				else if (reward[0] == 0)
+				{
+					Assert.Equal(reward[2] != 0 ? "icon_headstart" : "icon_1up", Find<RewardController>().GetComponentInChildren<UISprite>().spriteName);
+					Assert.Equal(reward[2], self.headStartCount);
+					Assert.Equal(reward[3], self.lifeCount);
+				}
+				else
+				{
+					Assert.Equal(16, self.selectedCostumeId);
+					Assert.True(self.unlockedCostumes.Contains(16));
+					Assert.Equal(Text.Get("Minion_016"), Label("SpecialCostume(Clone)/m_name"));
+				}
+				game.Run("press PopupController.Close", "wait 1");
+			}
+			Assert.Equal(4, closed);
 			Assert.Empty(Host.Errors);
 		}
 	}
@@ -223,7 +273,7 @@ public class ResultTests
 			Assert.Equal(50, GameSession.Self.vaultProgress);
 			Until(() => GameStatus.State == GameState.Running && !GameStatus.FuryMode, 60);
 			Lose(game);
-			Until(() => Active("Result"), 5);
+			Until(() => Active("Result"), 10);
 			Assert.False(GameStatus.CanUseVideo);
 			Assert.Equal(1, ads.VideosShown);
 		}
@@ -257,9 +307,9 @@ public class ResultTests
 		{
 			BetterList<int> owned = GameSession.Self.unlockedCostumes;
 			int[] counts = new int[4];
-			for (int seed = 0; seed < 4000; seed++)
+			UnityEngine.Random.InitState(5);
+			for (int spin = 0; spin < 4000; spin++)
 			{
-				UnityEngine.Random.InitState(seed);
 				int headStart, life, coin, costume;
 				GameStatus.OpenVault(out headStart, out life, out coin, out costume);
 				int[] reward = { headStart, life, coin, costume };
@@ -275,18 +325,16 @@ public class ResultTests
 
 			for (int id = 15; id <= 36; id++) owned.Add(id);
 			int santa = 0, coins = 0;
-			for (int seed = 0; seed < 400; seed++)
+			for (int spin = 0; spin < 400; spin++)
 			{
-				UnityEngine.Random.InitState(seed);
 				int headStart, life, coin, costume;
 				GameStatus.OpenVault(out headStart, out life, out coin, out costume);
 				Assert.True(costume == 0 || costume == GameStatus.SantaCostumeId);
 				if (costume != 0) santa++;
 			}
 			owned.Add(GameStatus.SantaCostumeId);
-			for (int seed = 0; seed < 400; seed++)
+			for (int spin = 0; spin < 400; spin++)
 			{
-				UnityEngine.Random.InitState(seed);
 				int headStart, life, coin, costume;
 				GameStatus.OpenVault(out headStart, out life, out coin, out costume);
 				Assert.Equal(0, costume);

@@ -8,7 +8,7 @@ using Xunit;
 // A run (JOBS.md 2), the tutorial (3), Fury, head start and extra life (4), the debug tools (29), the result hash (30).
 public class RunTests
 {
-	public static readonly string[] Signs = { "Paper", "Scissor", "Rock" };
+	public static readonly string[] Signs = Enum.GetNames(typeof(RPS));
 
 	public static T Field<T>(object o, string name)
 	{

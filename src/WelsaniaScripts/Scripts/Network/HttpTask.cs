@@ -135,7 +135,7 @@ public class HttpTask : NetworkTask {
 				} else {
 					unChangeTime += Time.deltaTime;
 				}
-				yield return www;
+				yield return null;
 			}
 
 			m_requestTime = Time.time - startTime;
