@@ -136,7 +136,7 @@ public class Player
 
 	static GameObject FindObject(string nameOrPath)
 	{
-		return Host.Objects.LastOrDefault(go => go.activeInHierarchy && (go.name == nameOrPath || Path(go).EndsWith("/" + nameOrPath)));
+		return Host.Objects.LastOrDefault(go => go.activeInHierarchy && ("/" + Path(go)).EndsWith("/" + nameOrPath));
 	}
 
 	static string Path(GameObject go)
@@ -158,7 +158,7 @@ public class Player
 		}
 	}
 
-	/// <summary>The screen as text: the open popups, then each active label's object path and text.</summary>
+	/// <summary>The screen as text: the open popups, the minions on the road, then each active label's object path and text.</summary>
 	public string Show()
 	{
 		StringBuilder text = new StringBuilder();
@@ -167,6 +167,8 @@ public class Player
 			Component popup = (Component)go.GetComponent<PopupController>() ?? go.GetComponent<TabPanelController>();
 			if (popup != null) text.AppendLine("popup: " + Path(go) + " (" + popup.GetType().Name + ")");
 		}
+		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Minion>() != null))
+			text.AppendLine("minion: " + Path(go));
 		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy))
 		{
 			UILabel label = go.GetComponent<UILabel>();

@@ -13,6 +13,7 @@ public class BootTests
 			string screen = game.Run("show");
 			Assert.Contains("m_coinValue: 0", screen);
 			Assert.Contains("m_highestScore: Best: 0", screen);
+			Assert.Contains("minion: GameScene(Clone)/m_minionsController/m_minionParent/Minion001(Clone)", screen);
 			Assert.NotNull(Object.FindObjectOfType<MainMenuButtonsController>());
 			Assert.True(GameStatus.GameLoaded);
 			Assert.Empty(Host.Errors);

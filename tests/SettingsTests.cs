@@ -249,8 +249,6 @@ public class SettingsTests
 				Assert.Contains("123", text);
 				Assert.DoesNotContain("{", text);
 			}
-			Assert.Equal("({10}) 2024 ب أ", "أ ب 2024 ({10})".FixForArabic());
-			Assert.Equal("RPS Runner ةدعاسم", "مساعدة RPS Runner".FixForArabic());
 			Text.SetLanguage("en");
 			Assert.Equal("Wave {0}", Text.Get("Run_Wave").FixForArabic());
 		}

@@ -37,9 +37,6 @@ namespace UnityEngine
         /// <summary>Host call (not Unity API): every object in the scene, in the order they were made.</summary>
         public static IReadOnlyList<GameObject> Objects => s_objects;
 
-        /// <summary>Host call (not Unity API): raised by Reset, so that stand-ins drop what they kept.</summary>
-        public static event Action Resetting;
-
         /// <summary>Host call (not Unity API): raised for every Debug.Log/LogWarning line.</summary>
         public static event Action<string> LogWritten;
 
@@ -66,7 +63,6 @@ namespace UnityEngine
             Random.InitState(seed);
             OpenedUrls.Clear();
             Errors.Clear();
-            Resetting?.Invoke();
         }
 
         /// <summary>Host call (not Unity API): names a scene; <paramref name="build"/> creates its root objects.</summary>
