@@ -167,7 +167,7 @@ public class Player
 			Component popup = (Component)go.GetComponent<PopupController>() ?? go.GetComponent<TabPanelController>();
 			if (popup != null) text.AppendLine("popup: " + Path(go) + " (" + popup.GetType().Name + ")");
 		}
-		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Minion>() != null))
+		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Minion>() != null && o.GetComponentInParent<Minions>() != null))
 			text.AppendLine("minion: " + Path(go));
 		foreach (GameObject go in Host.Objects.Where(o => o.activeInHierarchy))
 		{

@@ -15,8 +15,6 @@ public static class Everyplay
 
     /// <summary>The calls that would show something, one line a call (not the SDK's API).</summary>
     public static readonly List<string> Calls = new List<string>();
-    /// <summary>The metadata set for the recording (not the SDK's API).</summary>
-    public static readonly Dictionary<string, object> Metadata = new Dictionary<string, object>();
 
     private static bool s_recording, s_paused, s_sessionRunning, s_permission;
 
@@ -32,7 +30,6 @@ public static class Everyplay
         if (s_recording) return;
         s_recording = true;
         s_paused = false;
-        Metadata.Clear();
         if (RecordingStarted != null) RecordingStarted();
     }
 
@@ -50,7 +47,7 @@ public static class Everyplay
     public static void PlayLastRecording() { Calls.Add("PlayLastRecording"); }
     public static void ShowSharingModal() { Calls.Add("ShowSharingModal"); }
 
-    public static void SetMetadata(string key, object value) { Metadata[key] = value; }
+    public static void SetMetadata(string key, object value) { }
 
     /// <summary>Asks for the camera: granted here, answered through FaceCamRecordingPermission.</summary>
     public static void FaceCamRequestRecordingPermission()

@@ -1,17 +1,12 @@
 // Stand-in for the Game Center plug-in's GameCenterManager: no player can sign in here, so authentication answers
-// false; the achievements reported are recorded.
+// false, and there are no achievements to load or report.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class GameCenterManager : MonoBehaviour
 {
     private static GameCenterManager s_instance;
 
-    /// <summary>Achievement id and percent, in the order reported (not the plug-in's API).</summary>
-    public static readonly List<KeyValuePair<string, double>> ReportedAchievements = new List<KeyValuePair<string, double>>();
-
-    /// <summary>Creates the manager's object, kept across scenes, once.</summary>
     public static void MakeAlive()
     {
         if (s_instance != null) return;
@@ -24,11 +19,7 @@ public class GameCenterManager : MonoBehaviour
         if (callback != null) callback(false);
     }
 
-    /// <summary>Loads the signed-in player's achievements: no player is signed in here, so there are none to load.</summary>
     public static void LoadAchievements() { }
 
-    public static void ReportAchievement(string id, double percent)
-    {
-        ReportedAchievements.Add(new KeyValuePair<string, double>(id, percent));
-    }
+    public static void ReportAchievement(string id, double percent) { }
 }

@@ -9,7 +9,7 @@ using System.Text.Json;
 
 public class JSONObject
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
+    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
     public Type type = Type.NULL;
     public List<JSONObject> list;
@@ -63,8 +63,6 @@ public class JSONObject
     public long i { get { long v; return long.TryParse(m_number, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : (long)n; } }
     public ulong u { get { ulong v; return ulong.TryParse(m_number, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : (ulong)n; } }
 
-    public int Count { get { return list == null ? 0 : list.Count; } }
-
     /// <summary>The item at that place of an array or object; null when there is none.</summary>
     public JSONObject this[int index] { get { return list != null && index >= 0 && index < list.Count ? list[index] : null; } }
 
@@ -95,7 +93,6 @@ public class JSONObject
     public void AddField(string name, int value) { AddField(name, Number(value.ToString(CultureInfo.InvariantCulture))); }
     public void AddField(string name, long value) { AddField(name, Number(value.ToString(CultureInfo.InvariantCulture))); }
     public void AddField(string name, ulong value) { AddField(name, Number(value.ToString(CultureInfo.InvariantCulture))); }
-    public void AddField(string name, float value) { AddField(name, Number(value.ToString("R", CultureInfo.InvariantCulture))); }
 
     /// <summary>Appends an item to an array (a NULL object becomes an array).</summary>
     public void Add(JSONObject item)

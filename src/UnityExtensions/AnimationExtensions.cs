@@ -35,34 +35,20 @@ namespace UnityExtensions
         // Plays the default clip backwards from its end (a popup's opening transition becomes its closing one).
         public static void Reverse(this Animation animation)
         {
-            PlayReversed(animation, animation.clip.name);
+            AnimationState state = animation[animation.clip.name];
+            state.speed = -1f;
+            state.time = state.length;
+            animation.Play(animation.clip.name);
         }
 
-        // Yielded by a coroutine: plays the named clip (backwards if reverse; the default clip when no name is given
-        // with reverse) or else keeps what is playing, waits until the animation stops, then calls the callback.
+        // Yielded by a coroutine: waits until what is playing stops (every caller passes no clip, no reverse and no
+        // callback).
         public static IEnumerator PlayAnimationToEnd(this Animation animation, string clipName = "", bool reverse = false, MXAction callback = null)
         {
-            if (reverse)
-            {
-                PlayReversed(animation, string.IsNullOrEmpty(clipName) ? animation.clip.name : clipName);
-            }
-            else if (!string.IsNullOrEmpty(clipName))
-            {
-                animation.Play(clipName);
-            }
             while (animation.isPlaying)
             {
                 yield return null;
             }
-            callback.InvokeEvent();
-        }
-
-        private static void PlayReversed(Animation animation, string clipName)
-        {
-            AnimationState state = animation[clipName];
-            state.speed = -1f;
-            state.time = state.length;
-            animation.Play(clipName);
         }
     }
 }

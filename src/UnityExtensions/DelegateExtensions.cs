@@ -5,34 +5,22 @@ namespace UnityExtensions
     {
         public static void InvokeEvent(this MXAction action, params object[] param)
         {
-            if (action != null)
-            {
-                action(param);
-            }
+            action?.Invoke(param);
         }
 
         public static void InvokeEvent(this MXSimpleAction action)
         {
-            if (action != null)
-            {
-                action();
-            }
+            action?.Invoke();
         }
 
         public static void InvokeEvent<T>(this MXAction<T> action, T param)
         {
-            if (action != null)
-            {
-                action(param);
-            }
+            action?.Invoke(param);
         }
 
         public static void InvokeEvent<T1, T2>(this MXAction<T1, T2> action, T1 param1, T2 param2)
         {
-            if (action != null)
-            {
-                action(param1, param2);
-            }
+            action?.Invoke(param1, param2);
         }
     }
 }

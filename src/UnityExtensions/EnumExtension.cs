@@ -4,7 +4,6 @@ namespace UnityExtensions
 {
     public static class EnumExtension
     {
-        // By name ("Rock", "Left", "Inbox_Misc").
         public static T ToEnum<T>(this string name) where T : struct, Enum
         {
             return Enum.Parse<T>(name);

@@ -10,13 +10,12 @@ namespace UnityExtensions
             return Text.LanguageISOFormat == "ar" ? ArabicSupport.ArabicFixer.Fix(text, false, false) : text;
         }
 
-        // Plays or stops the particle systems under the object (inactive children too unless told otherwise),
-        // at the given playback speed.
+        // Plays or stops the particle systems under the object (inactive children too unless told otherwise; every
+        // caller passes speed 1, the normal speed).
         public static void SetParticleEnable(this GameObject go, bool enable, bool includeInactive = true, float speed = 1f)
         {
             foreach (ParticleSystem particles in go.GetComponentsInChildren<ParticleSystem>(includeInactive))
             {
-                particles.playbackSpeed = speed;
                 if (enable)
                 {
                     particles.Play();
@@ -46,17 +45,13 @@ namespace UnityExtensions
             go.SetPosition(float.NaN, y);
         }
 
-        // Shows the atlas sprite of that name; a non-zero depth also sets the draw depth.
+        // Shows the atlas sprite of that name (every caller passes depth 0: the depth stays).
         public static void SetSprite(this UISprite sprite, string spriteName, bool makePixelPerfect = false, int depth = 0)
         {
             sprite.spriteName = spriteName;
             if (makePixelPerfect)
             {
                 sprite.MakePixelPerfect();
-            }
-            if (depth != 0)
-            {
-                sprite.depth = depth;
             }
         }
 

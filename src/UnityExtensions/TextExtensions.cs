@@ -7,7 +7,6 @@ namespace UnityExtensions
     // Localised and formatted text.
     public static class TextExtensions
     {
-        // The localised text of this key (Text.Get).
         public static string Get(this string key)
         {
             return Text.Get(key);

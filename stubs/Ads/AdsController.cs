@@ -1,5 +1,5 @@
 // Stand-in for the game's ads plug-in AdsController: a video ad is always available and closes on the next frame
-// (the game assigns OnAdsClosed right after ShowAds); no banner loads here; interstitials are recorded.
+// (the game assigns OnAdsClosed right after ShowAds); no banner or interstitial shows here.
 using System;
 using UnityEngine;
 
@@ -12,13 +12,10 @@ public class AdsController : MonoBehaviour
 
     public GoogleAnalyticsV4 GA { get; } = new GoogleAnalyticsV4();
 
-    /// <summary>Number of videos and interstitials shown (not the plug-in's API).</summary>
+    /// <summary>Number of videos shown (not the plug-in's API).</summary>
     public int VideosShown { get; private set; }
-    public int InterstitialsShown { get; private set; }
 
-    public bool Initialized { get; private set; }
-
-    public void Initialize() { Initialized = true; }
+    public void Initialize() { }
 
     public bool HasVideoAds() { return true; }
 
@@ -28,7 +25,7 @@ public class AdsController : MonoBehaviour
         m_showingVideo = true;
     }
 
-    public void ShowGoogleInterstitial() { InterstitialsShown++; }
+    public void ShowGoogleInterstitial() { }
 
     private void Update()
     {

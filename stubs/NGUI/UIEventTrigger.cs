@@ -1,20 +1,11 @@
-// Stand-in for NGUI's UIEventTrigger: runs its onPress calls when its object is pressed, with itself as current.
+// Stand-in for NGUI's UIEventTrigger: the calls to make when its object is pressed, and the trigger being pressed.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIEventTrigger : MonoBehaviour
 {
-    /// <summary>The trigger whose calls are running (null outside them).</summary>
+    /// <summary>The trigger being pressed (the host sets it).</summary>
     public static UIEventTrigger current;
 
     public List<EventDelegate> onPress = new List<EventDelegate>();
-
-    /// <summary>The press message (NGUI's UICamera sends it; here the host does).</summary>
-    public void OnPress(bool pressed)
-    {
-        if (current != null || !pressed) return;
-        current = this;
-        try { EventDelegate.Execute(onPress); }
-        finally { current = null; }
-    }
 }

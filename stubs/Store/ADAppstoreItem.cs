@@ -2,7 +2,6 @@
 public class ADAppstoreItem
 {
     public string id;
-    public float price;
     public string formattedPrice;
     public string currencyCode;
 }

@@ -11,7 +11,6 @@ public class ADAppstoreManager : MonoBehaviour
     /// <summary>What the game asked of the store, one line a request (not the plug-in's API).</summary>
     public static readonly List<string> Requests = new List<string>();
 
-    /// <summary>Creates the manager's object, kept across scenes, once.</summary>
     public static void MakeAlive()
     {
         if (s_instance != null) return;
@@ -31,7 +30,7 @@ public class ADAppstoreManager : MonoBehaviour
         Requests.Add("RequestProducts " + string.Join(",", ids));
         ADAppstoreItem[] items = new ADAppstoreItem[ids.Length];
         for (int i = 0; i < ids.Length; i++)
-            items[i] = new ADAppstoreItem { id = ids[i], price = 0.99f, formattedPrice = "0.99", currencyCode = "USD" };
+            items[i] = new ADAppstoreItem { id = ids[i], formattedPrice = "0.99", currencyCode = "USD" };
         if (callback != null) callback(items);
     }
 

@@ -28,7 +28,7 @@ namespace UnityEngine
                     float length = parts.Length > 1 ? float.Parse(parts[1], CultureInfo.InvariantCulture) : 0f;
                     m_states.Add(new AnimationState(parts[0], length));
                 }
-                if (m_states.Count > 0) m_clip = new AnimationClip { name = m_states[0].name, length = m_states[0].length };
+                if (m_states.Count > 0) m_clip = new AnimationClip { name = m_states[0].name };
                 return m_states;
             }
         }
@@ -46,11 +46,7 @@ namespace UnityEngine
         public bool Play(string name)
         {
             AnimationState state = this[name];
-            if (state == null)
-            {
-                Debug.LogWarning($"The animation state {name} could not be played because it couldn't be found!");
-                return false;
-            }
+            if (state == null) return false;
             foreach (AnimationState s in States)
                 if (s != state) s.enabled = false;
             state.enabled = true;
@@ -64,7 +60,6 @@ namespace UnityEngine
             if (state != null) state.enabled = true;
         }
 
-        /// <summary>Stops every clip and rewinds it.</summary>
         public void Stop()
         {
             foreach (AnimationState s in States)

@@ -1,8 +1,5 @@
-// Stand-in for Unity's UnityEngine.AnimationClip: a named clip of some length (nothing is animated here).
+// Stand-in for Unity's UnityEngine.AnimationClip: a named clip (nothing is animated here).
 namespace UnityEngine
 {
-    public class AnimationClip : Object
-    {
-        public float length { get; internal set; }
-    }
+    public class AnimationClip : Object { }
 }

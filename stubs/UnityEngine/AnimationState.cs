@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.AnimationState: one clip's play head; it moves with game time while it plays.
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Loop = 2, ClampForever = 8 }
 
     public sealed class AnimationState
     {

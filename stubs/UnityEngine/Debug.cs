@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.Debug: log lines go to Host.LogWritten (and to stderr when Host.Verbose).
+// Stand-in for Unity's UnityEngine.Debug: there is no console here, so log lines go nowhere.
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) => Host.Log(message?.ToString());
-        public static void LogWarning(object message) => Host.Log("Warning: " + message);
+        public static void Log(object message) { }
+        public static void LogWarning(object message) { }
     }
 }

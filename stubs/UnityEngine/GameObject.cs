@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool m_inScene;   // false for a prefab's objects: no life cycle, not found by FindObjectOfType
         internal bool m_keep;      // DontDestroyOnLoad
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool inScene)

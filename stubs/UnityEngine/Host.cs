@@ -16,14 +16,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
         const float FrameTime = 1f / 60f;
 
-        /// <summary>Host call (not Unity API): screen size behind Screen.width/height.</summary>
-        public static int ScreenWidth = 640, ScreenHeight = 1136;
-
         /// <summary>Host call (not Unity API): the folder that Resources.Load reads.</summary>
         public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        /// <summary>Host call (not Unity API): when true, Debug.Log lines are also written to stderr.</summary>
-        public static bool Verbose;
 
         /// <summary>Host call (not Unity API): every address given to Application.OpenURL, in order.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -36,9 +30,6 @@ namespace UnityEngine
 
         /// <summary>Host call (not Unity API): every object in the scene, in the order they were made.</summary>
         public static IReadOnlyList<GameObject> Objects => s_objects;
-
-        /// <summary>Host call (not Unity API): raised for every Debug.Log/LogWarning line.</summary>
-        public static event Action<string> LogWritten;
 
         /// <summary>Host call (not Unity API): destroys every object without callbacks and starts a new world: time and
         /// frame 0, input released, PlayerPrefs read again from &lt;persistentDataPath&gt;/PlayerPrefs.txt, Random seeded,
@@ -148,12 +139,6 @@ namespace UnityEngine
         {
             Console.Error.WriteLine(e);
             Errors.Add(e);
-        }
-
-        internal static void Log(string line)
-        {
-            if (Verbose) Console.Error.WriteLine(line);
-            LogWritten?.Invoke(line);
         }
 
         internal static void OpenUrl(string url)

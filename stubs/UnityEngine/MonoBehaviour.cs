@@ -13,18 +13,12 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (!gameObject.activeInHierarchy || !gameObject.m_inScene || m_destroyed)
-            {
-                Debug.LogWarning($"Coroutine couldn't be started because the game object '{name}' is inactive!");
-                return null;
-            }
+            if (!gameObject.activeInHierarchy || !gameObject.m_inScene || m_destroyed) return null;
             var co = new Coroutine(this, routine);
             Host.s_coroutines.Add(co);
             co.Step();
             return co;
         }
-
-        public void StopCoroutine(Coroutine routine) => routine?.Finish();
 
         public void StopAllCoroutines()
         {

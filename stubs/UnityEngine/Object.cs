@@ -24,7 +24,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         // Null equals a destroyed object, as in Unity; otherwise identity, so that collections keep destroyed objects apart.
         public override bool Equals(object o) => o == null ? m_destroyed : ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();

@@ -31,7 +31,6 @@
 //   are only ever set by the file.
 // The loaded prefab is not in the scene: no life cycle and not found by FindObjectOfType until Instantiate clones it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.Screen: the size that the host sets.
+// Stand-in for Unity's UnityEngine.Screen: a phone's portrait screen of 640x1136.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width => Host.ScreenWidth;
-        public static int height => Host.ScreenHeight;
+        public static int width => 640;
+        public static int height => 1136;
     }
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
         Texture2D m_texture;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {

@@ -14,8 +14,6 @@ public static class UtilServiceBinding
 
     /// <summary>The text last copied (not the plug-in's API).</summary>
     public static string Clipboard { get; private set; }
-    /// <summary>The user id last handed to the push service (not the plug-in's API).</summary>
-    public static string PushUserId { get; private set; }
 
     public static string GetUUID() { return Guid.NewGuid().ToString(); }
 
@@ -36,7 +34,7 @@ public static class UtilServiceBinding
 
     public static void UnRegisterLocalNotifications() { Notifications.Clear(); }
 
-    public static void SaveUserIdToParse(string userId) { PushUserId = userId; }
+    public static void SaveUserIdToParse(string userId) { }
 
     public static void CopyToPasteboard(string text) { Clipboard = text; }
 }

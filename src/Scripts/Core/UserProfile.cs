@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.Json;
+
 // A player's profile: the own one (ProfileService.Self, kept in PlayerPrefs "playerProfile" as ToJson's text) and
 // the friends' ones.
 public class UserProfile
@@ -49,77 +53,36 @@ public class UserProfile
         return profile;
     }
 
+    // Every field under its own name (unlockedCostumes as an array of ids).
     public JSONObject ToJson()
     {
-        JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
-        json.AddField("userId", userId);
-        json.AddField("code", code);
-        json.AddField("name", name);
-        json.AddField("facebookName", facebookName);
-        json.AddField("facebookId", facebookId);
-        json.AddField("rank", rank);
-        json.AddField("highestScore", highestScore);
-        json.AddField("highestWave", highestWave);
-        json.AddField("lastActiveTime", lastActiveTime);
-        json.AddField("totalGame", totalGame);
-        json.AddField("totalScore", totalScore);
-        json.AddField("totalEarnings", totalEarnings);
-        json.AddField("coins", coins);
-        json.AddField("furyLevel", furyLevel);
-        json.AddField("trialId", trialId);
-        json.AddField("trialRunned", trialRunned);
-        json.AddField("friendInvited", friendInvited);
-        json.AddField("lifeCount", lifeCount);
-        json.AddField("headStartCount", headStartCount);
-        json.AddField("vaultProgress", vaultProgress);
-        json.AddField("selectedCostumeId", selectedCostumeId);
-        json.AddField("nextFreeGiftTime", nextFreeGiftTime);
-        json.AddField("freeGiftCount", freeGiftCount);
-        json.AddField("overtakenNoti", overtakenNoti);
-        json.AddField("hasRunned", hasRunned);
-        json.AddField("lastUpdate", lastUpdate);
-        JSONObject costumes = new JSONObject(JSONObject.Type.ARRAY);
-        foreach (int id in unlockedCostumes)
+        Dictionary<string, object> fields = new Dictionary<string, object>();
+        foreach (FieldInfo field in typeof(UserProfile).GetFields())
         {
-            costumes.Add(new JSONObject(id.ToString()));
+            object value = field.GetValue(this);
+            fields[field.Name] = value is BetterList<int> ids ? ids.ToArray() : value;
         }
-        json.AddField("unlockedCostumes", costumes);
-        return json;
+        return new JSONObject(JsonSerializer.Serialize(fields));
     }
 
     public void FromJson(JSONObject json)
     {
-        userId = json["userId"].u;
-        code = json["code"].str;
-        name = json["name"].str;
-        facebookName = json["facebookName"].str;
-        facebookId = json["facebookId"].str;
-        rank = (int)json["rank"].n;
-        highestScore = (int)json["highestScore"].n;
-        highestWave = (int)json["highestWave"].n;
-        lastActiveTime = (int)json["lastActiveTime"].n;
-        totalGame = (int)json["totalGame"].n;
-        totalScore = (int)json["totalScore"].n;
-        totalEarnings = (int)json["totalEarnings"].n;
-        coins = (int)json["coins"].n;
-        furyLevel = (int)json["furyLevel"].n;
-        trialId = (int)json["trialId"].n;
-        trialRunned = (int)json["trialRunned"].n;
-        friendInvited = (int)json["friendInvited"].n;
-        lifeCount = (int)json["lifeCount"].n;
-        headStartCount = (int)json["headStartCount"].n;
-        vaultProgress = (int)json["vaultProgress"].n;
-        selectedCostumeId = (int)json["selectedCostumeId"].n;
-        nextFreeGiftTime = (int)json["nextFreeGiftTime"].n;
-        freeGiftCount = (int)json["freeGiftCount"].n;
-        overtakenNoti = json["overtakenNoti"].b;
-        hasRunned = json["hasRunned"].b;
-        unlockedCostumes = new BetterList<int>();
-        foreach (JSONObject id in json["unlockedCostumes"].list)
+        foreach (FieldInfo field in typeof(UserProfile).GetFields())
         {
-            unlockedCostumes.Add((int)id.n);
+            string value = json[field.Name].ToString();
+            if (field.FieldType == typeof(BetterList<int>))
+            {
+                unlockedCostumes = new BetterList<int>();
+                foreach (int id in JsonSerializer.Deserialize<int[]>(value))
+                {
+                    unlockedCostumes.Add(id);
+                }
+            }
+            else
+            {
+                field.SetValue(this, JsonSerializer.Deserialize(value, field.FieldType));
+            }
         }
-        lastUpdate = json["lastUpdate"].i;
     }
 
     // The costume the player runs with: the trial costume while a trial lasts, else the selected one.
@@ -138,7 +101,6 @@ public class UserProfile
         return trialId != 0 && trialRunned < TrialRuns;
     }
 
-    // Counts one run of the trial costume.
     public void UseTrial()
     {
         trialRunned++;

@@ -10,12 +10,10 @@ public class ImageService : CSingleton
 		this.StartTask(ScreenshotCoroutine(callback));
 	}
 
-	// Downloads an image into the texture widget; callback gets the texture (null on error).
+	// Downloads an image into the texture widget (every caller passes no callback).
 	public void GetImageFromUrl(string url, UITexture target, MXAction<Texture2D> callback)
 	{
-		if (string.IsNullOrEmpty(url))
-			return;
-		this.StartTask(DownloadCoroutine(url, target, callback));
+		this.StartTask(DownloadCoroutine(url, target));
 	}
 
 	private IEnumerator ScreenshotCoroutine(MXAction<Texture2D> callback)
@@ -26,20 +24,16 @@ public class ImageService : CSingleton
 		callback.InvokeEvent(texture);
 	}
 
-	private IEnumerator DownloadCoroutine(string url, UITexture target, MXAction<Texture2D> callback)
+	// The widget's popup may have closed meanwhile.
+	private IEnumerator DownloadCoroutine(string url, UITexture target)
 	{
 		WWW www = new WWW(url);
 		yield return www;
 
-		Texture2D texture = null;
-		if (string.IsNullOrEmpty(www.error)) {
-			texture = www.texture;
-			if (target != null)
-				target.mainTexture = texture;
-		} else {
+		if (!string.IsNullOrEmpty(www.error))
 			D.Warn("Image not loaded from " + url + ": " + www.error);
-		}
+		else if (target != null)
+			target.mainTexture = www.texture;
 		www.Dispose();
-		callback.InvokeEvent(texture);
 	}
 }

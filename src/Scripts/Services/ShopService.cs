@@ -69,9 +69,7 @@ public class ShopService : CSingleton
 	// The store's product, or null when it is not on sale.
 	public ADAppstoreItem GetItem(string productId)
 	{
-		ADAppstoreItem item;
-		m_items.TryGetValue(productId, out item);
-		return item;
+		return m_items.GetValueOrDefault(productId);
 	}
 
 	// callback runs only after a paid purchase (its callers show the bought item).
@@ -93,8 +91,7 @@ public class ShopService : CSingleton
 
 	private List<string> CachedReceipts()
 	{
-		string cached = PlayerPrefs.GetString("iapReceipts", string.Empty);
-		return new List<string>(cached.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries));
+		return new List<string>(PlayerPrefs.GetString("iapReceipts", string.Empty).Split(',', System.StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	private void SetReceiptCached(string productId, bool cached)
@@ -103,7 +100,7 @@ public class ShopService : CSingleton
 		receipts.Remove(productId);
 		if (cached)
 			receipts.Add(productId);
-		PlayerPrefs.SetString("iapReceipts", string.Join(",", receipts.ToArray()));
+		PlayerPrefs.SetString("iapReceipts", string.Join(",", receipts));
 		PlayerPrefs.Save();
 	}
 

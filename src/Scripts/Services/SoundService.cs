@@ -3,17 +3,15 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityExtensions;
 
-// Music (what repeats) plays on one AudioSource, effects on a small pool; all sit on the Service object.
+// Music (what repeats) plays on one AudioSource, effects on a pool of them; all sit on the Service object.
 // The settings' switches (PlayerPrefs "BGM"/"SFX" and SettingsTab's events) mute them.
 public class SoundService : CSingleton
 {
-	private const int MaxEffectSources = 8;
 	private const float FadeInTime = 1f;
 
 	private AudioSource m_music;
+	private string m_musicName;
 	private List<AudioSource> m_effects = new List<AudioSource>();
-	private Dictionary<AudioSource, string> m_playing = new Dictionary<AudioSource, string>();
-	private int m_nextEffect;
 	private bool m_musicOn;
 	private bool m_sfxOn;
 
@@ -31,45 +29,34 @@ public class SoundService : CSingleton
 		SettingsTab.OnSFXVolumeChanged -= HandleSFXVolumeChanged;
 	}
 
-	// folder: Resources folder of the clip ("Sounds" when empty); overlap: false skips a sound that is already playing.
+	// The clips are Resources/Sounds/<name> (every caller passes folder "" and overlap true).
 	public void Play(string name, float volume = 1f, SoundOpt opt = SoundOpt.None, string folder = "", bool overlap = true, float pitch = 1f, int priority = 128)
 	{
 		if (string.IsNullOrEmpty(name))
 			return;
-		if (!overlap && IsPlaying(name))
-			return;
 
 		bool isMusic = (opt & SoundOpt.Repeat) != 0;
 		AudioSource source = isMusic ? MusicSource() : EffectSource();
+		if (isMusic)
+			m_musicName = name;
 		source.Stop();
-		source.clip = Resources.Load<AudioClip>((string.IsNullOrEmpty(folder) ? "Sounds" : folder) + "/" + name);
+		source.clip = Resources.Load<AudioClip>("Sounds/" + name);
 		source.loop = isMusic;
 		source.pitch = pitch;
 		source.priority = priority;
 		source.mute = !(isMusic ? m_musicOn : m_sfxOn);
 		source.volume = (opt & SoundOpt.FadeIn) != 0 ? 0f : volume;
 		source.Play();
-		m_playing[source] = name;
 
 		if ((opt & SoundOpt.FadeIn) != 0)
 			this.StartTask(FadeInCoroutine(source, volume));
 	}
 
+	// Stops the music of that name (the one sound that callers stop).
 	public void Stop(string name)
 	{
-		foreach (KeyValuePair<AudioSource, string> pair in m_playing) {
-			if (pair.Value == name)
-				pair.Key.Stop();
-		}
-	}
-
-	private bool IsPlaying(string name)
-	{
-		foreach (KeyValuePair<AudioSource, string> pair in m_playing) {
-			if (pair.Value == name && pair.Key.isPlaying)
-				return true;
-		}
-		return false;
+		if (m_music != null && m_musicName == name)
+			m_music.Stop();
 	}
 
 	private AudioSource MusicSource()
@@ -79,19 +66,15 @@ public class SoundService : CSingleton
 		return m_music;
 	}
 
-	// A free source of the pool, a new one while the pool is small, else the oldest one.
+	// A source of the pool that is free, else a new one.
 	private AudioSource EffectSource()
 	{
 		foreach (AudioSource source in m_effects) {
 			if (!source.isPlaying)
 				return source;
 		}
-		if (m_effects.Count < MaxEffectSources) {
-			m_effects.Add(gameObject.AddComponent<AudioSource>());
-			return m_effects[m_effects.Count - 1];
-		}
-		m_nextEffect = (m_nextEffect + 1) % m_effects.Count;
-		return m_effects[m_nextEffect];
+		m_effects.Add(gameObject.AddComponent<AudioSource>());
+		return m_effects[m_effects.Count - 1];
 	}
 
 	private IEnumerator FadeInCoroutine(AudioSource source, float volume)

@@ -64,9 +64,8 @@ public class MXDynamicSizeList : MonoBehaviour
 	{
 		float position = 0f;
 		for (int i = 0; i < m_items.Count; i++) {
-			int size = m_items[i].GetCurrentSize();
 			if (i > 0)
-				position += (m_items[i - 1].GetCurrentSize() + size) / 2f;
+				position += (m_items[i - 1].GetCurrentSize() + m_items[i].GetCurrentSize()) / 2f;
 			m_items[i].transform.localPosition = m_type == ListType.Horizontal ? new Vector3(position, 0f, 0f) : new Vector3(0f, -position, 0f);
 		}
 	}

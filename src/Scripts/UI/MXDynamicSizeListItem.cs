@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // An item of an MXDynamicSizeList: its size along the list (m_size, or m_expandedSize while expanded),
-// its list and its index there (set by the list before InitItem).
+// its list (set by the list) and its index there (set by InitItem).
 public class MXDynamicSizeListItem : MonoBehaviour
 {
 	[SerializeField]

@@ -9,11 +9,9 @@ public class MXStaticList : MonoBehaviour
 
 	private List<GameObject> m_items = new List<GameObject>();
 
-	public object DataList { get; private set; }
-
+	// data: no item of the game's lists reads it.
 	public void Create(int count, int itemSize, object data, ListType type)
 	{
-		DataList = data;
 		foreach (GameObject old in m_items)
 			Destroy(old);
 		m_items.Clear();
@@ -26,11 +24,9 @@ public class MXStaticList : MonoBehaviour
 			item.transform.localScale = Vector3.one;
 			item.transform.localPosition = type == ListType.Horizontal ? new Vector3(i * itemSize, 0f, 0f) : new Vector3(0f, -i * itemSize, 0f);
 			MXStaticListItem listItem = item.GetComponent<MXStaticListItem>();
-			if (listItem != null)
-				listItem.m_index = i;
+			listItem.m_index = i;
 			item.SetActive(true);
-			if (listItem != null)
-				listItem.UpdateContent();
+			listItem.UpdateContent();
 			m_items.Add(item);
 		}
 	}
@@ -42,6 +38,6 @@ public class MXStaticList : MonoBehaviour
 
 	public int GetIndex(GameObject item)
 	{
-		return item == null ? -1 : m_items.IndexOf(item);
+		return m_items.IndexOf(item);
 	}
 }

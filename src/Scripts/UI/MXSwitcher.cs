@@ -9,12 +9,8 @@ public class MXSwitcher : MonoBehaviour
 	[SerializeField]
 	private GameObject m_off;
 
-	private bool m_enabled;
-
 	public bool Enabled {
-		get { return m_enabled; }
 		set {
-			m_enabled = value;
 			m_on.SetActive(value);
 			m_off.SetActive(!value);
 		}
