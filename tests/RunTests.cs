@@ -31,7 +31,7 @@ public class RunTests
 	}
 
 	// Touches across the band where the coins land (y 150..320, x -800..800; a touch takes those within 130).
-	public static void TouchCoins(GameSession game)
+	internal static void TouchCoins(GameSession game)
 	{
 		float y = (235f / AspectRatio.ScreenHeight + 0.5f) * Screen.height;
 		for (float x = -750; x <= 750; x += 150)
@@ -39,7 +39,7 @@ public class RunTests
 	}
 
 	// Taps the sign that beats the next enemy (Fury when full), touches the coins at each wave break, until done.
-	public static void Play(GameSession game, Func<bool> done, bool touch = true)
+	internal static void Play(GameSession game, Func<bool> done, bool touch = true)
 	{
 		int touched = -1;
 		for (int i = 0; i < 5000 && !done(); i++)
@@ -63,7 +63,7 @@ public class RunTests
 		Assert.True(done());
 	}
 
-	public static void Wait(GameSession game, Func<bool> done)
+	internal static void Wait(GameSession game, Func<bool> done)
 	{
 		for (int i = 0; i < 300 && !done(); i++) game.Run("wait 0.1");
 		Assert.True(done());
