@@ -14,9 +14,9 @@ public class WidgetTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			// AspectRatio (popup layer): this screen is narrower than 3:2, so the UI is 1536 high.
-			Assert.Equal(1536, Object.FindObjectOfType<AspectRatio>().GetComponent<UIRoot>().maximumHeight);
-			Assert.Equal(1536f * Screen.width / Screen.height, AspectRatio.ScreenWidth, 2);
+			// AspectRatio (popup layer): this screen is wider than 3:2, so the UI is 1280 high.
+			Assert.Equal(1280, Object.FindObjectOfType<AspectRatio>().GetComponent<UIRoot>().maximumHeight);
+			Assert.Equal(1280f * Screen.width / Screen.height, AspectRatio.ScreenWidth, 2);
 
 			// PulseWidget (the run's hinted button, Paper: RPS 0) swells towards 1.1 and comes back at Reset.
 			Find<ButtonController>("InGame").gameObject.SetActive(true);
@@ -41,7 +41,7 @@ public class WidgetTests
 			GameObject[] ground = Object.FindObjectOfType<BgController>().GetComponentsInChildren<BackgroundLooper>()[0].m_loopObjects;
 			game.Run("wait 1");
 			Assert.InRange(ground[0].transform.localPosition.x, -1221f, -1179f);
-			game.Run("wait 1");
+			game.Run("wait 2");
 			Assert.InRange(ground[0].transform.localPosition.x - ground[1].transform.localPosition.x, 2559f, 2561f);
 
 			// LoadingController (the loading overlay) shows its spinner after 1.5 s, counted again at each show.

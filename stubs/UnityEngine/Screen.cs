@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.Screen: a phone's portrait screen of 640x1136.
+// Stand-in for Unity's UnityEngine.Screen: a phone's landscape screen of 1136x640; the host may set another size.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width => 640;
-        public static int height => 1136;
+        public static int width = 1136;
+        public static int height = 640;
     }
 }
