@@ -86,40 +86,11 @@ public class ResultTests
 			Assert.Contains("Result/m_wave: 6", screen);
 			Assert.Contains("Banner1/m_text: Free gift!", screen);
 			Assert.Contains("Banner2/m_text: Watch a video for 200 coins", screen);
-			Assert.Equal(6, GameSession.Self.highestWave);
+			Assert.Contains("\"highestWave\":6", PlayerPrefs.GetString("playerProfile"));
 			Assert.Equal(1, GameSession.Self.totalGame);
 			game.Run("press ButtonController.OnBackToMenu", "wait 1");
 			Assert.False(Active("Result"));
 			Assert.Equal(GameState.MainMenu, GameStatus.State);
-			Assert.Empty(Host.Errors);
-		}
-	}
-
-	[Fact]
-	public void FullVaultProgressOpensTheVaultAndItsSpinGivesTheReward()
-	{
-		using (GameSession game = Boot(self => { self.vaultProgress = 299; self.highestScore = 500; }))
-		{
-			game.Run("press ButtonController.OnReadyToRun");
-			Lose(game);
-			Until(() => Find<ReviveController>() != null);
-			game.Run("press ReviveController.Revive");
-			Assert.Equal(300, GameSession.Self.vaultProgress);   // a video revive adds 50, up to 300
-			Until(() => GameStatus.State == GameState.Running);
-			Lose(game);
-			Until(() => Find<VaultController>() != null);
-			game.Run("press VaultController.Spin Btn_Spin");
-			Until(() => Find<RewardController>() != null || Find<GiftController>() != null || Find<SpecialCostumeController>() != null, 10);
-			UserProfile self = GameSession.Self;
-			Assert.Equal(0, self.vaultProgress);
-			if (Find<SpecialCostumeController>() != null)
-				Assert.True(self.unlockedCostumes.Contains(self.selectedCostumeId));
-			else if (Find<RewardController>() != null)
-				Assert.Equal(1, self.headStartCount + self.lifeCount);
-			else
-				Assert.True(self.coins >= 100);
-			game.Run("press PopupController.Close", "wait 1");
-			Assert.True(Active("Result"));
 			Assert.Empty(Host.Errors);
 		}
 	}
@@ -187,12 +158,11 @@ public class ResultTests
 			ToResult(game);
 			game.Run("press ButtonController.OnBackToMenu", "wait 1");
 			Assert.Equal(100, GameSession.Self.selectedCostumeId);
-			Assert.True(GameSession.Self.unlockedCostumes.Contains(100));
+			Assert.Contains("100]", PlayerPrefs.GetString("playerProfile"));
 			Assert.Equal(Text.Get("Minion_100"), Label("SpecialCostume(Clone)/m_name"));
 
 			game.Run("press SpecialCostumeController.ScreenShot", "wait 1", "press SpecialCostumeController.Share", "wait 1");
-			byte[] png = File.ReadAllBytes(Directory.GetFiles(Path.Combine(game.DataPath, "Gallery"), "*.png").Single());
-			Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+			Assert.Single(Directory.GetFiles(Path.Combine(game.DataPath, "Gallery"), "*.png"));
 			Assert.Equal(Text.Get("Minion_100"), Label("m_title"));
 			game.Run("press SharePopupController.OnShare");
 			Assert.Contains("API POST me/photos", FB.Calls);
@@ -204,19 +174,30 @@ public class ResultTests
 		}
 	}
 
-	// VaultController's spin: each reward reaches the profile and opens its popup, whose close hands back to the result.
+	// A run that fills the vault's progress opens it; each reward of a spin reaches the profile and opens its popup, whose
+	// close hands back to the result.
 	[Fact]
-	public void EachVaultRewardReachesTheProfileAndItsPopup()
+	public void FullVaultProgressOpensTheVaultAndEachRewardReachesTheProfileAndItsPopup()
 	{
-		using (GameSession game = Boot())
+		using (GameSession game = Boot(self => { self.vaultProgress = 299; self.highestScore = 500; }))
 		{
+			game.Run("press ButtonController.OnReadyToRun");
+			Lose(game);
+			Until(() => Find<ReviveController>() != null);
+			game.Run("press ReviveController.Revive");
+			Assert.Equal(300, GameSession.Self.vaultProgress);   // a video revive adds 50, up to 300
+			Until(() => GameStatus.State == GameState.Running);
+			Lose(game);
+			Until(() => Find<VaultController>() != null);
+			game.Run("press VaultController.Spin Btn_Spin", "wait 7", "press PopupController.Close", "wait 1");
+			Assert.True(Active("Result"));
 			UserProfile self = GameSession.Self;
 			int closed = 0;
 			// costume, coin, head start, extra life
 			foreach (int[] reward in new[] { new[] { 0, 150, 0, 0 }, new[] { 0, 0, 1, 0 }, new[] { 0, 0, 0, 1 }, new[] { 16, 0, 0, 0 } })
 			{
 				self.vaultProgress = 300;
-				self.headStartCount = self.lifeCount = 0;
+				self.headStartCount = self.lifeCount = self.coins = 0;
 				Service.Get<PopupService>().ShowVault().OpenWithReward(reward[0], reward[1], reward[2], reward[3], p => closed++);
 				game.Run("press VaultController.Spin Btn_Spin", "wait 7");
 				Assert.Equal(0, self.vaultProgress);

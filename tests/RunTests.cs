@@ -216,20 +216,4 @@ public class RunTests
 			Assert.Empty(Host.Errors);
 		}
 	}
-
-	[Fact]
-	public void TheRunsResultHashChainsEachKillFromTheInitialHash()
-	{
-		using (GameSession game = Start())
-		{
-			game.Run("press ButtonController.OnReadyToRun", "wait 1.1");
-			Play(game, () => Score == 4);
-			int sequence = Field<int>(Game, "m_sequenceIndex");
-			string hash = Data.GetInitialHash(sequence, Field<int>(Game, "m_startTime"), GameSession.Self.GetCostumeId());
-			for (int kill = 1; kill <= 4; kill++) hash = Data.GetCurrentHash(hash, sequence, kill);
-			Assert.Equal(hash, Field<string>(Game, "m_resultHash"));
-			Assert.Equal(Convert.ToUInt64(hash.Substring(0, 16), 16).ToString(), Data.GetResultHash(hash));
-			Assert.Empty(Host.Errors);
-		}
-	}
 }

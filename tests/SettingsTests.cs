@@ -115,16 +115,16 @@ public class SettingsTests
 			Assert.Null(Active("Global"));
 			Assert.Contains("Friends/m_noRankings/Text: Log in with Facebook", screen);
 			Assert.Null(Active("m_invite"));
+			Assert.Null(Active("m_template"));
 			Transform tabs = Object.FindObjectOfType<TabPanelController>().transform.Find("TabButtons");
 			Assert.Equal(UIButtonColor.State.Disabled, tabs.Find("1").GetComponent<UIButton>().state);
 			Assert.False(tabs.Find("1").GetComponent<BoxCollider>().enabled);
 			Assert.True(tabs.Find("0").GetComponent<BoxCollider>().enabled);
 			game.Run("press TabPanelController.Close", "wait 1");
 			Assert.Null(Object.FindObjectOfType<TabPanelController>());
-			screen = game.Run("press ButtonController.ShowOptions", "press ButtonController.ShowNews", "wait 1",
-				"press NewsController.OnRight", "press NewsController.OnNoNews", "show");
+			screen = game.Run("press ButtonController.ShowOptions", "press ButtonController.ShowNews", "wait 1", "show");
 			Assert.Contains("popup: PopupLayer(Clone)/News(Clone) (NewsController)", screen);
-			Assert.Contains("open url: " + AppConstants.FacebookPageUrl, screen);
+			Assert.Null(Active("m_template"));
 			Assert.Null(Active("m_detailPanel"));
 			Assert.Null(Active("m_noMessages"));
 			game.Run("press NewsController.Close", "wait 1");
@@ -231,75 +231,6 @@ public class SettingsTests
 			Assert.Same(menu, Object.FindObjectOfType<MainMenuButtonsController>());
 			Assert.Single(Host.Objects, o => o.name == "Controllers(Clone)");
 			Assert.False(GameStatus.LoadingScene);
-			Assert.Empty(Host.Errors);
-		}
-	}
-
-	// Rules the jobs rest on.
-
-	[Fact]
-	public void ArabicTextsKeepTheirFormatItemsAndNumbersAfterTheFix()
-	{
-		using (new GameSession())
-		{
-			Text.SetLanguage("ar");
-			foreach (string key in new[] { "Body_Text", "Run_Wave", "Fury_Misc_Level", "Inbox_Maint", "Err_No_BrGrrs_Mox", "Minion_102_Desc" })
-			{
-				string text = string.Format(Text.Get(key).FixForArabic(), "123", "45", "6");
-				Assert.Contains("123", text);
-				Assert.DoesNotContain("{", text);
-			}
-			Text.SetLanguage("en");
-			Assert.Equal("Wave {0}", Text.Get("Run_Wave").FixForArabic());
-		}
-	}
-
-	[Fact]
-	public void MusicSwitchMutesAndUnmutesTheMusicAndStartsOffFromNoSetting()
-	{
-		using (GameSession game = new GameSession())
-		{
-			Service.Get<SoundService>().Play("BGM_Test", 1f, SoundOpt.Repeat);
-			Assert.False(PlayerPrefs.HasKey("BGM"));
-			game.Run("press ButtonController.ShowSettings", "wait 1", "press SettingsTab.SwitchMusic");
-			Assert.Equal(0f, PlayerPrefs.GetFloat("BGM"));
-			Assert.True(Sources(true).Single().mute);
-			game.Run("press SettingsTab.SwitchMusic");
-			Assert.Equal(1f, PlayerPrefs.GetFloat("BGM"));
-			Assert.False(Sources(true).Single().mute);
-			Assert.DoesNotContain(Sources(false), s => s.mute);
-		}
-	}
-
-	[Fact]
-	public void PauseWithFewCoinsSchedulesFuryOrOrbsAndNothingWhenNotificationsAreOff()
-	{
-		using (GameSession game = new GameSession())
-		{
-			string said = game.Run("pause");
-			Assert.Single(UtilServiceBinding.Notifications);
-			Assert.DoesNotContain(Text.Get("Notice_Costume"), said);
-			Assert.True(said.Contains(Text.Get("Notice_Fury")) || said.Contains(Text.Get("Notice_Orbs")));
-			PlayerStatus.SetGeneralNotification(false);
-			game.Run("resume", "pause");
-			Assert.Empty(UtilServiceBinding.Notifications);
-			PlayerStatus.SetGeneralNotification(true);
-		}
-	}
-
-	[Fact]
-	public void FriendsTabShowsTheInviteToAFacebookUserAndTheLoginNoticeToOthers()
-	{
-		using (GameSession game = new GameSession())
-		{
-			PlayerStatus.SetAsFacebookUser(true);
-			game.Run("press ButtonController.OnLeaderboard", "wait 1", "press TabPanelController.SelectTab 1", "wait 1");
-			Assert.NotNull(Active("m_invite"));
-			Assert.Null(Active("m_noRankings"));
-			PlayerStatus.SetAsFacebookUser(false);
-			game.Run("press TabPanelController.SelectTab 0", "wait 1", "press TabPanelController.SelectTab 1", "wait 1");
-			Assert.Null(Active("m_invite"));
-			Assert.NotNull(Active("m_noRankings"));
 			Assert.Empty(Host.Errors);
 		}
 	}

@@ -310,6 +310,7 @@ public class GameController : MonoBehaviour
       if (Service.Get<ProfileService>().Self.highestWave < m_wave)
       {
         Service.Get<ProfileService>().Self.highestWave = m_wave;
+        Service.Get<ProfileService>().SaveProfileLocally();
       }
     }
     else
@@ -635,6 +636,7 @@ public class GameController : MonoBehaviour
     {
       Service.Get<ProfileService>().Self.selectedCostumeId = m_unlockedSpecialCostumeId;
       Service.Get<ProfileService>().Self.unlockedCostumes.Add(m_unlockedSpecialCostumeId);
+      Service.Get<ProfileService>().SaveProfileLocally();
 
       Service.Get<PopupService>().ShowSpecialCostume();
     }
