@@ -1,5 +1,5 @@
 // Stand-in for the JSONObject library: a JSON tree (parsing and writing handed to System.Text.Json).
-// A number keeps its JSON text, so that n, i and u read it without loss (u: a 64-bit id, exactly).
+// A number keeps its JSON text, so that n and u read it without loss (u: a 64-bit id, exactly).
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -60,7 +60,6 @@ public class JSONObject
     }
 
     public double n { get { return double.Parse(m_number, CultureInfo.InvariantCulture); } }
-    public long i { get { long v; return long.TryParse(m_number, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : (long)n; } }
     public ulong u { get { ulong v; return ulong.TryParse(m_number, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : (ulong)n; } }
 
     /// <summary>The item at that place of an array or object; null when there is none.</summary>
@@ -94,11 +93,11 @@ public class JSONObject
     public void AddField(string name, long value) { AddField(name, Number(value.ToString(CultureInfo.InvariantCulture))); }
     public void AddField(string name, ulong value) { AddField(name, Number(value.ToString(CultureInfo.InvariantCulture))); }
 
-    /// <summary>Appends an item to an array (a NULL object becomes an array).</summary>
-    public void Add(JSONObject item)
+    /// <summary>Appends a number to an array (a NULL object becomes an array).</summary>
+    public void Add(int value)
     {
         if (type == Type.NULL) { type = Type.ARRAY; list = new List<JSONObject>(); }
-        list.Add(item ?? new JSONObject(Type.NULL));
+        list.Add(Number(value.ToString(CultureInfo.InvariantCulture)));
     }
 
     public override string ToString()

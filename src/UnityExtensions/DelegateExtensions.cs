@@ -5,22 +5,34 @@ namespace UnityExtensions
     {
         public static void InvokeEvent(this MXAction action, params object[] param)
         {
-            action?.Invoke(param);
+            if (action != null)
+            {
+                action(param);
+            }
         }
 
         public static void InvokeEvent(this MXSimpleAction action)
         {
-            action?.Invoke();
+            if (action != null)
+            {
+                action();
+            }
         }
 
         public static void InvokeEvent<T>(this MXAction<T> action, T param)
         {
-            action?.Invoke(param);
+            if (action != null)
+            {
+                action(param);
+            }
         }
 
         public static void InvokeEvent<T1, T2>(this MXAction<T1, T2> action, T1 param1, T2 param2)
         {
-            action?.Invoke(param1, param2);
+            if (action != null)
+            {
+                action(param1, param2);
+            }
         }
     }
 }

@@ -1,5 +1,5 @@
+using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 
 namespace UnityExtensions
@@ -18,7 +18,7 @@ namespace UnityExtensions
                 string row = line.TrimEnd('\r');
                 if (row.Length > 0)
                 {
-                    rows.Add(row.Split(separator));
+                    rows.Add(row.Split(new string[] { separator }, StringSplitOptions.None));
                 }
             }
             return rows.ToArray();
@@ -32,13 +32,20 @@ namespace UnityExtensions
             BetterList<string> objects = new BetterList<string>();
             for (int i = headerRow + 1; i < table.Length; i++)
             {
-                List<string> fields = new List<string>();
+                JSONObject row = new JSONObject(JSONObject.Type.OBJECT);
                 for (int j = 0; j < header.Length && j < table[i].Length; j++)
                 {
                     string cell = table[i][j];
-                    fields.Add(JsonSerializer.Serialize(header[j]) + ":" + (s_jsonNumber.IsMatch(cell) ? cell : JsonSerializer.Serialize(cell)));
+                    if (s_jsonNumber.IsMatch(cell))
+                    {
+                        row.AddField(header[j], new JSONObject(cell));
+                    }
+                    else
+                    {
+                        row.AddField(header[j], cell);
+                    }
                 }
-                objects.Add("{" + string.Join(",", fields) + "}");
+                objects.Add(row.ToString());
             }
             return objects;
         }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Animation: plays the clips its prefab lists, by name, as play heads moving with game
 // time (nothing is animated here). The clips come from the serialized field m_clips, "name:length,name:length" in
 // seconds, e.g. the prefab setting `Animation.m_clips=open:0.5,close:0.3`; the first one is the default clip, played when
-// the object goes live if playAutomatically.
+// the object goes live.
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,7 +11,6 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         [SerializeField] string m_clips = "";
-        [field: SerializeField] public bool playAutomatically { get; set; } = true;
         List<AnimationState> m_states;
         AnimationClip m_clip;
         bool m_wasLive;
@@ -74,7 +73,7 @@ namespace UnityEngine
         internal override void Refresh()
         {
             bool live = m_enabled && !m_destroyed && gameObject.m_inScene && gameObject.activeInHierarchy;
-            if (live && !m_wasLive && playAutomatically) Play();
+            if (live && !m_wasLive) Play();
             m_wasLive = live;
         }
     }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.AnimationState: one clip's play head; it moves with game time while it plays.
 namespace UnityEngine
 {
-    public enum WrapMode { Loop = 2, ClampForever = 8 }
+    public enum WrapMode { Loop = 2 }
 
     public sealed class AnimationState
     {
@@ -45,7 +45,7 @@ namespace UnityEngine
                 m_time += (float)(Time.s_time - m_since) * m_speed;
                 bool past = m_speed >= 0 ? m_time >= length : m_time <= 0;
                 if (past && wrapMode == WrapMode.Loop && length > 0) m_time = ((m_time % length) + length) % length;
-                else if (past && wrapMode != WrapMode.ClampForever) { m_enabled = false; m_time = 0; }
+                else if (past) { m_enabled = false; m_time = 0; }
             }
             m_since = Time.s_time;
         }

@@ -24,6 +24,8 @@ public class Task
             }
             owner = s_runner;
         }
-        return new Task { UntilDone = owner.StartCoroutine(routine) };
+        Task task = new Task();
+        task.UntilDone = owner.StartCoroutine(routine);
+        return task;
     }
 }

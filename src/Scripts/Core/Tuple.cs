@@ -6,7 +6,10 @@ public class Tuple<T1, T2>
 
     public static Tuple<T1, T2> Of(T1 first, T2 second)
     {
-        return new Tuple<T1, T2> { _1 = first, _2 = second };
+        Tuple<T1, T2> tuple = new Tuple<T1, T2>();
+        tuple._1 = first;
+        tuple._2 = second;
+        return tuple;
     }
 }
 
@@ -19,6 +22,11 @@ public class Tuple<T1, T2, T3, T4>
 
     public static Tuple<T1, T2, T3, T4> Of(T1 first, T2 second, T3 third, T4 fourth)
     {
-        return new Tuple<T1, T2, T3, T4> { _1 = first, _2 = second, _3 = third, _4 = fourth };
+        Tuple<T1, T2, T3, T4> tuple = new Tuple<T1, T2, T3, T4>();
+        tuple._1 = first;
+        tuple._2 = second;
+        tuple._3 = third;
+        tuple._4 = fourth;
+        return tuple;
     }
 }

@@ -1,6 +1,5 @@
-using System.Collections.Generic;
+using System;
 using System.Reflection;
-using System.Text.Json;
 
 // A player's profile: the own one (ProfileService.Self, kept in PlayerPrefs "playerProfile" as ToJson's text) and
 // the friends' ones.
@@ -40,15 +39,13 @@ public class UserProfile
     // A new player: costume 1 selected and unlocked, Fury level 1.
     public static UserProfile Empty()
     {
-        UserProfile profile = new UserProfile
-        {
-            code = string.Empty,
-            name = string.Empty,
-            facebookName = string.Empty,
-            facebookId = string.Empty,
-            furyLevel = 1,
-            selectedCostumeId = 1,
-        };
+        UserProfile profile = new UserProfile();
+        profile.code = string.Empty;
+        profile.name = string.Empty;
+        profile.facebookName = string.Empty;
+        profile.facebookId = string.Empty;
+        profile.furyLevel = 1;
+        profile.selectedCostumeId = 1;
         profile.unlockedCostumes.Add(1);
         return profile;
     }
@@ -56,32 +53,48 @@ public class UserProfile
     // Every field under its own name (unlockedCostumes as an array of ids).
     public JSONObject ToJson()
     {
-        Dictionary<string, object> fields = new Dictionary<string, object>();
+        JSONObject json = new JSONObject(JSONObject.Type.OBJECT);
         foreach (FieldInfo field in typeof(UserProfile).GetFields())
         {
             object value = field.GetValue(this);
-            fields[field.Name] = value is BetterList<int> ids ? ids.ToArray() : value;
+            if (field.FieldType == typeof(BetterList<int>))
+            {
+                JSONObject ids = new JSONObject(JSONObject.Type.ARRAY);
+                foreach (int id in unlockedCostumes)
+                    ids.Add(id);
+                json.AddField(field.Name, ids);
+            }
+            else if (field.FieldType == typeof(string))
+                json.AddField(field.Name, (string)value);
+            else if (field.FieldType == typeof(bool))
+                json.AddField(field.Name, (bool)value);
+            else if (field.FieldType == typeof(ulong))
+                json.AddField(field.Name, (ulong)value);
+            else
+                json.AddField(field.Name, Convert.ToInt64(value));
         }
-        return new JSONObject(JsonSerializer.Serialize(fields));
+        return json;
     }
 
     public void FromJson(JSONObject json)
     {
         foreach (FieldInfo field in typeof(UserProfile).GetFields())
         {
-            string value = json[field.Name].ToString();
+            JSONObject value = json[field.Name];
             if (field.FieldType == typeof(BetterList<int>))
             {
                 unlockedCostumes = new BetterList<int>();
-                foreach (int id in JsonSerializer.Deserialize<int[]>(value))
-                {
-                    unlockedCostumes.Add(id);
-                }
+                foreach (JSONObject id in value.list)
+                    unlockedCostumes.Add((int)id.n);
             }
+            else if (field.FieldType == typeof(string))
+                field.SetValue(this, value.str);
+            else if (field.FieldType == typeof(bool))
+                field.SetValue(this, value.b);
+            else if (field.FieldType == typeof(ulong))
+                field.SetValue(this, value.u);
             else
-            {
-                field.SetValue(this, JsonSerializer.Deserialize(value, field.FieldType));
-            }
+                field.SetValue(this, Convert.ChangeType(value.n, field.FieldType));
         }
     }
 

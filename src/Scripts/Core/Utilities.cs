@@ -5,10 +5,12 @@ using UnityEngine;
 
 public static class Utilities
 {
+    private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
     // Seconds since 1970-01-01 UTC.
     public static long CurrentTimeStamp
     {
-        get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+        get { return (DateTime.UtcNow.Ticks - UnixEpoch.Ticks) / TimeSpan.TicksPerSecond; }
     }
 
     // True on screens narrower than 3:2 landscape (4:3 tablets), where AspectRatio makes the UI 1536 high instead of
@@ -20,17 +22,23 @@ public static class Utilities
 
     public static string GetSha1Hex(string text)
     {
-        return Convert.ToHexStringLower(SHA1.HashData(Encoding.UTF8.GetBytes(text)));
+        byte[] hash = SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(text));
+        return BitConverter.ToString(hash).Replace("-", string.Empty).ToLower();
     }
 
     public static byte[] GetHexByteArray(string hex)
     {
-        return Convert.FromHexString(hex);
+        byte[] bytes = new byte[hex.Length / 2];
+        for (int i = 0; i < bytes.Length; i++)
+        {
+            bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+        }
+        return bytes;
     }
 
     public static DateTime ConvertFromUnixTimestamp(double timestamp)
     {
-        return DateTime.UnixEpoch.AddSeconds(timestamp).ToLocalTime();
+        return UnixEpoch.AddSeconds(timestamp).ToLocalTime();
     }
 
     // Whether the device has no network connection (Unity's internetReachability == NotReachable).

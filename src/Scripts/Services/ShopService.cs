@@ -69,7 +69,9 @@ public class ShopService : CSingleton
 	// The store's product, or null when it is not on sale.
 	public ADAppstoreItem GetItem(string productId)
 	{
-		return m_items.GetValueOrDefault(productId);
+		ADAppstoreItem item;
+		m_items.TryGetValue(productId, out item);
+		return item;
 	}
 
 	// callback runs only after a paid purchase (its callers show the bought item).
@@ -91,7 +93,7 @@ public class ShopService : CSingleton
 
 	private List<string> CachedReceipts()
 	{
-		return new List<string>(PlayerPrefs.GetString("iapReceipts", string.Empty).Split(',', System.StringSplitOptions.RemoveEmptyEntries));
+		return new List<string>(PlayerPrefs.GetString("iapReceipts", string.Empty).Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	private void SetReceiptCached(string productId, bool cached)
@@ -100,7 +102,7 @@ public class ShopService : CSingleton
 		receipts.Remove(productId);
 		if (cached)
 			receipts.Add(productId);
-		PlayerPrefs.SetString("iapReceipts", string.Join(",", receipts));
+		PlayerPrefs.SetString("iapReceipts", string.Join(",", receipts.ToArray()));
 		PlayerPrefs.Save();
 	}
 
