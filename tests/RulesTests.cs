@@ -109,12 +109,9 @@ public class RulesTests
 			Assert.NotEqual(start, Data.GetInitialHash(2, 1000, 2));
 			Assert.Equal(start, Data.GetCurrentHash(start, 2, 0));
 			string hash = start;
-			for (int kill = 1; kill <= 3; kill++)
-			{
-				string next = Data.GetCurrentHash(hash, 2, kill);
-				Assert.NotEqual(hash, next);
-				hash = next;
-			}
+			for (int kill = 1; kill <= 3; kill++) hash = Data.GetCurrentHash(hash, 2, kill);
+			// Three kills of sequence 2 (its letters p, s, s), worked out apart from the game.
+			Assert.Equal("046665542448535af86d6f6f429932d07a4c4c19", hash);
 			// The letters repeat after the sequence's 1000.
 			Assert.Equal(Data.GetCurrentHash(start, 2, 2), Data.GetCurrentHash(start, 2, 1002));
 			Assert.Equal("72623859790382856", Data.GetResultHash("0102030405060708" + new string('f', 24)));
