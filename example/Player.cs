@@ -88,6 +88,11 @@ public class Player
 	void Press(string target, string objectName)
 	{
 		int dot = target.LastIndexOf('.');
+		if (dot < 0)
+		{
+			m_out.WriteLine("no <Component>.<Method> in " + target);
+			return;
+		}
 		Type type = Host.FindTypeByName(target.Substring(0, dot));
 		string methodName = target.Substring(dot + 1);
 		if (type == null)

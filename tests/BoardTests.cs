@@ -87,4 +87,12 @@ public class BoardTests
 			Assert.Equal(".... .... .... p...", Read());
 		}
 	}
+
+	[Fact]
+	public void TwoUnitsAwayIsTwoCellsInALine()
+	{
+		Assert.True(new GridPos(1, 1).IsTwoUnit(new GridPos(3, 1)));
+		Assert.True(new GridPos(1, 3).IsTwoUnit(new GridPos(1, 1)));
+		Assert.False(new GridPos(1, 1).IsTwoUnit(new GridPos(3, 4)));
+	}
 }

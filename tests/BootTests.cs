@@ -31,4 +31,16 @@ public class BootTests
 			Assert.Empty(Host.Errors);
 		}
 	}
+
+	[Fact]
+	public void AServiceAlreadyInTheSceneHoldsTheServices()
+	{
+		Host.RegisterScene("ServiceFirst", () => { new GameObject("Service").AddComponent<Service>(); new GameObject("Starter").AddComponent<Starter>(); });
+		using (GameSession game = new GameSession("ServiceFirst"))
+		{
+			Assert.Contains("m_highestScore: Best: 0", game.Run("show"));
+			Assert.Equal("Service", Service.Get<AssetService>().gameObject.name);
+			Assert.Empty(Host.Errors);
+		}
+	}
 }

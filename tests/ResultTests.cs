@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
+using UnityExtensions;
 using Xunit;
 
 // Death and the result (JOBS.md 5), the vault (6), the trial offer and suggestion (12), the Halloween gift (16) and the
@@ -116,6 +117,16 @@ public class ResultTests
 			int suggested = GameStatus.CostumeMap.Keys.Single(id => Label("m_suggestion/m_text") == Text.Get("Popup_Costume").Replace("{0}", Text.Get(string.Format("Minion_{0:000}", id))));
 			Assert.False(GameSession.Self.unlockedCostumes.Contains(suggested));
 			Assert.NotEqual(0f, GameStatus.GetCostume(suggested).IAP);
+
+			// In Arabic the suggested costume's name is shaped; once every costume on sale is owned, none is suggested.
+			Text.SetLanguage("ar");
+			Find<TrialController>().ShowSuggestion(15);
+			Assert.Contains(Text.Get("Minion_015").FixForArabic(), Label("m_suggestion/m_text"));
+			Text.SetLanguage("en");
+			foreach (int id in GameStatus.CostumeMap.Keys)
+				if (GameStatus.GetCostume(id).IAP != 0 && !GameSession.Self.unlockedCostumes.Contains(id)) GameSession.Self.unlockedCostumes.Add(id);
+			for (int i = 0; i < 50; i++) Find<ButtonController>().ShowButtons();
+			Assert.False(Active("m_suggestion"));
 			game.Run("press ButtonController.OnBuyCostume", "wait 1");
 			Assert.Equal(Text.Get(string.Format("Minion_{0:000}", suggested)), Label("m_currentName"));
 			Assert.Empty(Host.Errors);

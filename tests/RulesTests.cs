@@ -75,7 +75,7 @@ public class RulesTests
 		using (GameSession game = RunTests.Start())
 		{
 			CoinDropController drops = UnityEngine.Object.FindObjectOfType<CoinDropController>();
-			int[,] table = { { 0, 5 }, { 1, 6 }, { 2, 6 }, { 3, 7 }, { 13, 14 }, { 14, 21 }, { 15, 30 }, { 16, 40 }, { 30, 40 } };
+			int[,] table = { { 0, 5 }, { 1, 6 }, { 2, 6 }, { 3, 7 }, { 13, 14 }, { 14, 21 }, { 15, 30 }, { 16, 40 }, { 30, 40 }, { 1, 6 } };
 			for (int i = 0; i < table.GetLength(0); i++)
 			{
 				drops.Reset();

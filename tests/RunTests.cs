@@ -200,6 +200,23 @@ public class RunTests
 	}
 
 	[Fact]
+	public void APassedFriendHiddenByTheRoadsResetMovesOnlyOnceWhenItIsPassedAgain()
+	{
+		using (GameSession game = Start())
+		{
+			BgController road = UnityEngine.Object.FindObjectOfType<BgController>();
+			road.SetSpeed(600);
+			road.SetPassedFriend(UserProfile.Empty(), -1000);
+			game.Run("wait 0.5");
+			road.Reset();
+			road.SetPassedFriend(UserProfile.Empty(), -1000);
+			game.Run("wait 1");
+			// Near the screen a passed friend moves at a sixth of the speed: 100 a second.
+			Assert.InRange(Field<BetterList<GameObject>>(road, "m_passedFriends")[0].transform.localPosition.x, -1102f, -1098f);
+		}
+	}
+
+	[Fact]
 	public void DebugToolsStayLockedInProduction()
 	{
 		using (GameSession game = Start())

@@ -116,6 +116,12 @@ public class SettingsTests
 			Assert.Contains("Friends/m_noRankings/Text: Log in with Facebook", screen);
 			Assert.Null(Active("m_invite"));
 			Assert.Null(Active("m_template"));
+			// A friends list without the player centres on its first row.
+			PlayerStatus.UserId = "7";
+			RunTests.Field<BetterList<ulong>>(Active("Friends").GetComponent<LeaderboardTabController>(), "m_gameUserIds").Add(8);
+			Active("Friends").GetComponent<LeaderboardTabController>().Refresh();
+			PlayerStatus.UserId = null;
+			Assert.Equal(1, Active("Friends").GetComponentInChildren<MXDynamicSizeList>().Count);
 			Transform tabs = Object.FindObjectOfType<TabPanelController>().transform.Find("TabButtons");
 			Assert.Equal(UIButtonColor.State.Disabled, tabs.Find("1").GetComponent<UIButton>().state);
 			Assert.False(tabs.Find("1").GetComponent<BoxCollider>().enabled);

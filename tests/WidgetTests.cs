@@ -71,6 +71,7 @@ public class WidgetTests
 	// Widgets that no prefab of the game holds, built from a plain prefab as their screens would hold them.
 	const string Built = @"
 Rotate RotateWidget
+Rotate180 RotateWidget RotateWidget.m_rotateSpeed=180
 Fade FadeWidget FadeWidget.m_alpha=0.5 FadeWidget.m_g=0
 Fade/Icon UISprite
 Tint ChangeColor ChangeColor.m_g=0 ChangeColor.m_a=0.25
@@ -106,6 +107,7 @@ Notice Notice
 			game.Run("wait 0.25");
 			// RotateWidget turns 360° a second; FadeWidget and ChangeColor tint their widgets.
 			Assert.InRange(w.Find("Rotate").localRotation.eulerAngles.z, 268f, 278f);
+			Assert.InRange(w.Find("Rotate180").localRotation.eulerAngles.z, 314f, 319f);
 			Assert.Equal(new Color(1f, 0f, 1f, 0.5f), sprite("Fade/Icon").color);
 			Assert.Equal(new Color(1f, 0f, 1f, 0.25f), sprite("Tint/Icon").color);
 

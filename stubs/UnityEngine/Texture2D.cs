@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Texture2D: a blank (transparent black) image of a size; EncodeToPNG writes a real PNG.
+// Stand-in for Unity's UnityEngine.Texture2D: a blank (transparent black) image of a size (ReadPixels reads a blank
+// screen); EncodeToPNG writes a real PNG.
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -11,6 +12,15 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
+        }
+
+        // Nothing is drawn here, so the screen that it reads is blank and the pixels stay as they are.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void Apply()
+        {
         }
 
         // What Resources.Load and WWW.texture give for art that is not here.

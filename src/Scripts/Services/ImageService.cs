@@ -18,8 +18,10 @@ public class ImageService : CSingleton
 
 	private IEnumerator ScreenshotCoroutine(MXAction<Texture2D> callback)
 	{
-		yield return null;
+		yield return new WaitForEndOfFrame();
 		Texture2D texture = new Texture2D(Screen.width, Screen.height);
+		texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+		texture.Apply();
 		Service.Get<PopupService>().HideLoading();
 		callback.InvokeEvent(texture);
 	}

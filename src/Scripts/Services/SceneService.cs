@@ -111,6 +111,10 @@ public class SceneService : CSingleton
 			Service.Get<ProfileService>().GetSelfProfile(null);
 		}
 
+		if (!string.IsNullOrEmpty(language)) {
+			Text.SetLanguage(language);
+		}
+
 
 		AsyncOperation async  = Application.LoadLevelAsync (sceneName);
 		yield return async;

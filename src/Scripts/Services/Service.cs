@@ -22,6 +22,7 @@ public class Service : MonoBehaviour
 				s_gameObject = new GameObject("Service");
 				s_instance = s_gameObject.AddComponent<Service>();
 			}
+			s_gameObject = s_instance.gameObject;
 		}
 	}
 

@@ -25,7 +25,7 @@ public class RotateWidget : MonoBehaviour
         if (m_start)
         {
             float period = 360f / m_rotateSpeed;
-            m_angle = Mathf.Abs(Mathf.Sin(Mathf.PI / period / 2f) * m_time) * 360f;
+            m_angle = m_time / period * 360f;
 
             transform.localRotation = Quaternion.Euler(m_roateAxis * m_angle);
 

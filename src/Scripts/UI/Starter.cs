@@ -200,8 +200,8 @@ public class Starter : MonoBehaviour {
 					.OpenWith(ErrorPopupType.Two,
 							  ErrorIconType.Fatal,
 							  Text.Get("Err_Data_Error_text").FixForArabic(),
-							  Text.Get("Err_Fetching_Data_Button_Retry").FixForArabic(),
-							  Text.Get("Err_Data_Error_title").FixForArabic(), "",
+							  Text.Get("Err_Data_Error_title").FixForArabic(),
+							  Text.Get("Err_Fetching_Data_Button_Retry").FixForArabic(), "",
 							  (object[] p) => {
 
 								  PlayerStatus.SetAsFacebookUser(false);

@@ -233,7 +233,7 @@ public class TopbarController : MonoBehaviour
 			
 			if (Mathf.Abs(delta) < 1.0f)
             {
-				delta /= Mathf.Abs(delta);
+				delta = speed / Mathf.Abs(speed);
 			}
 			
 			if (Mathf.Abs(targetValue - currencyValue) <= Mathf.Abs(delta))

@@ -132,7 +132,7 @@ public class BgController : MonoBehaviour {
         obj.transform.localPosition = positionX * Vector3.right;
         obj.SetActive(true);
         obj.GetComponent<PassFriendItem>().Set(profile);
-        this.StartTask(MovePassedFriendCoroutine(obj));
+        obj.GetComponent<PassFriendItem>().StartTask(MovePassedFriendCoroutine(obj));
     }
 
     private IEnumerator MovePassedFriendCoroutine(GameObject passedFriend) {

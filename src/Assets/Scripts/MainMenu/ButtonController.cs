@@ -335,9 +335,11 @@ public class ButtonController : MonoBehaviour {
                                     candidates.Add(costumeId);
                                 }
                             }
-                            m_suggestedId = candidates[Random.Range(0, candidates.size)];
-                            m_trialController.ShowSuggestion(m_suggestedId);
-                            hasSpecialButton = true;
+                            if(candidates.size > 0) {
+                                m_suggestedId = candidates[Random.Range(0, candidates.size)];
+                                m_trialController.ShowSuggestion(m_suggestedId);
+                                hasSpecialButton = true;
+                            }
                         }
                     }
                 }
@@ -359,7 +361,7 @@ public class ButtonController : MonoBehaviour {
                     }
                 }
             }
-            if(!hasGachaButton && activeList.size < 2 && !hasSpecialButton) {
+            if(coins < GameStatus.GachaCost && activeList.size < 2 && !hasSpecialButton) {
                 GameObject obj = m_textTemplates[textCounter++];
                 obj.SetActive(true);
                 obj.GetComponent<ResultBanner>().Set(Text.Get("Popup_Deficit").FormatUsing(GameStatus.GachaCost - coins), (btnColorCouter++)%2);

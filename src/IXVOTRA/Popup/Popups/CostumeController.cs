@@ -121,7 +121,7 @@ public class CostumeController : PopupController
                         }
                         else
                         {
-                            m_currentDescription.text = Text.Get(string.Format("Minion_{0:000}_Desc", m_centeredId)).FormatUsing(Service.Get<ProfileService>().Self.friendInvited, 50);
+                            m_currentDescription.text = Text.Get(string.Format("Minion_{0:000}_Desc", m_centeredId)).FormatUsing(Service.Get<ProfileService>().Self.friendInvited, 50).FixForArabic();
                         }
                     }
                 }

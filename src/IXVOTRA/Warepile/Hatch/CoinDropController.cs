@@ -255,7 +255,10 @@ public class CoinDropController : MonoBehaviour
             m_coins.Remove(goCoin);
             m_collectedCoins.Add(goCoin);
 
-            this.StartTask(DisappearCoinCoroutine(goCoin, 0f));
+            if (goCoin.activeSelf)
+            {
+                this.StartTask(DisappearCoinCoroutine(goCoin, 0f));
+            }
         }
     }
 

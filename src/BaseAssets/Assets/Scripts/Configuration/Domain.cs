@@ -15,7 +15,7 @@ public sealed class Domain
             }
             else if(s_serverType == ServerType.Production)
             {
-                return "http://runner.production.bridelia.com/";
+                return "https://runner.production.bridelia.com/";
             }
 
             return "http://s.staging.bridelia.com:20002/";
@@ -62,7 +62,7 @@ public sealed class Domain
             }
             else if(s_serverType == ServerType.Production)
             {
-                return "http://shared.production.bridelia.com/";
+                return "https://shared.production.bridelia.com/";
             }
 
             return "http://s.staging.bridelia.com/";

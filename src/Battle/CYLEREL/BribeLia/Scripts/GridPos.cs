@@ -57,7 +57,7 @@ public struct GridPos
     /// <param name="pos">distinct position for compare</param>
     public bool IsTwoUnit(GridPos pos)
     {
-        return Mathf.Abs(X - pos.X) == 2 ^ Mathf.Abs(Y - pos.Y) == 2;
+        return (X == pos.X && Mathf.Abs(Y - pos.Y) == 2) || (Y == pos.Y && Mathf.Abs(X - pos.X) == 2);
     }
 
     public GridPos getBetweenUnit (GridPos pos)

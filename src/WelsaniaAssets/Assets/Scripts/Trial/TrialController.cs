@@ -110,7 +110,7 @@ public class TrialController : MonoBehaviour {
 		m_trialOffer.SetActive(false);
 		m_suggestion.SetActive(true);
 
-		m_text.text = Text.Get("Popup_Costume").FormatUsing(Text.Get(string.Format("Minion_{0:000}", costumeId).FixForArabic()));
+		m_text.text = Text.Get("Popup_Costume").FormatUsing(Text.Get(string.Format("Minion_{0:000}", costumeId)).FixForArabic());
 		
 		Destroy(m_offerCostume);
 		m_offerCostume = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", costumeId));

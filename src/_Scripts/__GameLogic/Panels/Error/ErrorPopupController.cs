@@ -194,10 +194,9 @@ public class ErrorPopupController : PopupController
 
     public void OnActionOne()
     {
-        Service.Get<SoundService>().Play(Sound.ClickButton);
-
         if (m_dontDestroy)
         {
+            Service.Get<SoundService>().Play(Sound.ClickButton);
             DelegateExtensions.InvokeEvent(m_actionOne);
         }
         else
@@ -208,10 +207,9 @@ public class ErrorPopupController : PopupController
 
     public void OnActionTwo()
     {
-        Service.Get<SoundService>().Play(Sound.ClickButton);
-
         if (m_dontDestroy)
         {
+            Service.Get<SoundService>().Play(Sound.ClickButton);
             DelegateExtensions.InvokeEvent(m_actionTwo);
         }
         else

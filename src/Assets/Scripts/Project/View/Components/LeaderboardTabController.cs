@@ -106,7 +106,7 @@ public class LeaderboardTabController : TabController
 		{
 			m_centerOnChild.springStrength = 100;
 			int index = m_gameUserIds.IndexOf( ulong.Parse( PlayerStatus.UserId ) );
-			m_centerOnChild.CenterOn( m_list.GetItem( index ).transform );
+			m_centerOnChild.CenterOn( m_list.GetItem( Mathf.Max( index, 0 ) ).transform );
 			m_centerOnChild.springStrength = 10;
 		}
 	}
