@@ -117,11 +117,12 @@ public class SettingsTests
 			Assert.Null(Active("m_invite"));
 			Assert.Null(Active("m_template"));
 			// A friends list without the player centres on its first row.
+			LeaderboardTabController friends = Active("Friends").GetComponent<LeaderboardTabController>();
 			PlayerStatus.UserId = "7";
-			RunTests.Field<BetterList<ulong>>(Active("Friends").GetComponent<LeaderboardTabController>(), "m_gameUserIds").Add(8);
-			Active("Friends").GetComponent<LeaderboardTabController>().Refresh();
+			RunTests.Field<BetterList<ulong>>(friends, "m_gameUserIds").Add(8);
+			friends.Refresh();
 			PlayerStatus.UserId = null;
-			Assert.Equal(1, Active("Friends").GetComponentInChildren<MXDynamicSizeList>().Count);
+			Assert.Equal(1, friends.GetComponentInChildren<MXDynamicSizeList>().Count);
 			Transform tabs = Object.FindObjectOfType<TabPanelController>().transform.Find("TabButtons");
 			Assert.Equal(UIButtonColor.State.Disabled, tabs.Find("1").GetComponent<UIButton>().state);
 			Assert.False(tabs.Find("1").GetComponent<BoxCollider>().enabled);

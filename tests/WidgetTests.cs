@@ -105,7 +105,7 @@ Notice Notice
 			Transform w = Build(Built).transform;
 			Func<string, UISprite> sprite = path => w.Find(path).GetComponent<UISprite>();
 			game.Run("wait 0.25");
-			// RotateWidget turns 360° a second; FadeWidget and ChangeColor tint their widgets.
+			// RotateWidget turns its speed in degrees a second (360 unless set); FadeWidget and ChangeColor tint their widgets.
 			Assert.InRange(w.Find("Rotate").localRotation.eulerAngles.z, 268f, 278f);
 			Assert.InRange(w.Find("Rotate180").localRotation.eulerAngles.z, 314f, 319f);
 			Assert.Equal(new Color(1f, 0f, 1f, 0.5f), sprite("Fade/Icon").color);

@@ -115,7 +115,6 @@ public class SceneService : CSingleton
 			Text.SetLanguage(language);
 		}
 
-
 		AsyncOperation async  = Application.LoadLevelAsync (sceneName);
 		yield return async;
 
