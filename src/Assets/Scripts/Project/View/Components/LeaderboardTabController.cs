@@ -1,6 +1,5 @@
 using System;
 using FixedPointy;
-using Quariro;
 using UnityEngine;
 using UnityExtensions;
 
