@@ -261,13 +261,13 @@ public class GameController : MonoBehaviour
     {
       if (newVaultProgress >= 300)
       {
-        int progress = 0;
-        int progressMax = 100;
-        int highTrialId = 0;
-        int highSpecialCostumeId = 0;
-        GameStatus.OpenVault(out highSpecialCostumeId, out highTrialId, out progressMax, out progress);
+        int costumeId = 0;
+        int coin = 100;
+        int extraLife = 0;
+        int headStart = 0;
+        GameStatus.OpenVault(out headStart, out extraLife, out coin, out costumeId);
         Service.Get<PopupService>().Topbar.SetVisible(false);
-        Service.Get<PopupService>().ShowVault().OpenWithReward(progress, progressMax, highSpecialCostumeId, highTrialId, delegate(object[] p2)
+        Service.Get<PopupService>().ShowVault().OpenWithReward(costumeId, coin, headStart, extraLife, delegate(object[] p2)
         {
           Service.Get<PopupService>().Topbar.SetVisible(true);
           ShowResult(m_score > lastHighScore, false, showRate, 0, canGacha, secondsBeforeShowAds, secondsBeforeFreeGift, trialIds);
