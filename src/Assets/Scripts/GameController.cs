@@ -201,7 +201,7 @@ public class GameController : MonoBehaviour
     {
       // Win all by weapon CurrentType + 1
       m_currentType = (enemyType + 1) % 3;
-      m_minionsController.SetMyWeapon(((int)m_currentType).ToEnum<RPS>());
+      m_minionsController.SetMyWeapon(m_currentType.ToEnum<RPS>());
       this.StartTask(WinCoroutine(enemy, enemyType));
     }
     else if (m_currentType - enemyType == 1 || m_currentType - enemyType == -2)
@@ -414,7 +414,7 @@ public class GameController : MonoBehaviour
     }
 
     m_currentType = type;
-    m_minionsController.SetMyWeapon(((int)m_currentType).ToEnum<RPS>());
+    m_minionsController.SetMyWeapon(m_currentType.ToEnum<RPS>());
     if (GameStatus.TutorialMode)
     {
       m_btnController.SetButtonPressable(-1);
@@ -620,7 +620,7 @@ public class GameController : MonoBehaviour
     m_headStartWave = 0;
 
     m_currentType = 0;
-    m_minionsController.SetMyWeapon(((int)m_currentType).ToEnum<RPS>());
+    m_minionsController.SetMyWeapon(m_currentType.ToEnum<RPS>());
     m_bgController.SetSpeed(0);
     m_bgController.Reset();
     m_minionsController.SetSpeed(0, false);
@@ -882,7 +882,7 @@ public class GameController : MonoBehaviour
     m_timerHint.SetActive(true);
     int enemyType = int.Parse(m_myMurderer.name);
     m_currentType = (enemyType + 1) % 3;
-    m_minionsController.SetMyWeapon(((int)m_currentType).ToEnum<RPS>());
+    m_minionsController.SetMyWeapon(m_currentType.ToEnum<RPS>());
 
     float time = 3f;
     while (time > 0)
