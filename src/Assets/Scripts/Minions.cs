@@ -69,14 +69,14 @@ public class Minions : MonoBehaviour
 
         foreach(int id in GameStatus.CostumeMap.Keys)
         {
-            GameObject tomb = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", id));
-            tomb.transform.parent = m_minionParent;
-            tomb.transform.localPosition = Vector3.zero;
-            tomb.transform.localScale = Vector3.one;
-            tomb.GetComponent<Minion>().Init(false);
-            tomb.SetActive(false);
+            GameObject minion = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", id));
+            minion.transform.parent = m_minionParent;
+            minion.transform.localPosition = Vector3.zero;
+            minion.transform.localScale = Vector3.one;
+            minion.GetComponent<Minion>().Init(false);
+            minion.SetActive(false);
 
-            m_allMinions.Add(id, tomb);
+            m_allMinions.Add(id, minion);
         }
 
         m_minion = m_allMinions[Service.Get<ProfileService>().Self.GetCostumeId()].GetComponent<Minion>();
@@ -309,14 +309,14 @@ public class Minions : MonoBehaviour
     {
         if (!m_specialCostumes.ContainsKey(specialCostumeId) && specialCostumeId != 0)
         {
-            GameObject tomb = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", specialCostumeId));
-            tomb.transform.parent = m_enemyParent;
-            tomb.transform.localPosition = Vector3.zero;
-            tomb.transform.localScale = Vector3.one;
-            tomb.GetComponent<Minion>().Init(true);
-            tomb.SetActive(false);
+            GameObject specialCostume = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", specialCostumeId));
+            specialCostume.transform.parent = m_enemyParent;
+            specialCostume.transform.localPosition = Vector3.zero;
+            specialCostume.transform.localScale = Vector3.one;
+            specialCostume.GetComponent<Minion>().Init(true);
+            specialCostume.SetActive(false);
 
-            m_specialCostumes.Add(specialCostumeId, tomb);
+            m_specialCostumes.Add(specialCostumeId, specialCostume);
         }
 
         m_specialCostumeId = specialCostumeId;
@@ -335,7 +335,7 @@ public class Minions : MonoBehaviour
 
     public void GenerateEnemies(int wave, int enemyPerWave)
     {
-        GameObject m_enemyTemplate = m_enemyTemplates[m_currentEnemyId];
+        GameObject enemyTemplate = m_enemyTemplates[m_currentEnemyId];
 
         m_enemyLeftInWave = enemyPerWave;
 
@@ -360,8 +360,8 @@ public class Minions : MonoBehaviour
             else
             {
                 // instantinate
-                enemy = GameObject.Instantiate<GameObject>(m_enemyTemplate);
-                enemy.transform.parent = m_enemyTemplate.transform.parent;
+                enemy = GameObject.Instantiate<GameObject>(enemyTemplate);
+                enemy.transform.parent = enemyTemplate.transform.parent;
                 enemy.transform.localScale = new Vector3(-1f, 1f, 1f);
                 enemy.GetComponent<Minion>().Init(true);
 
@@ -561,14 +561,14 @@ public class Minions : MonoBehaviour
         {
             string prefabName = isMinionSkin ? string.Format("Minion{0:000}", m_currentEnemyId) : string.Format("Enemy{0:00}", m_currentEnemyId);
 
-            GameObject tomb = Service.Get<AssetService>().LoadPrefab("Popups", prefabName);
-            tomb.transform.parent = m_enemyParent;
-            tomb.transform.localPosition = Vector3.zero;
-            tomb.transform.localScale = Vector3.one;
-            tomb.GetComponent<Minion>().Init(true);
-            tomb.SetActive(false);
+            GameObject enemyTemplate = Service.Get<AssetService>().LoadPrefab("Popups", prefabName);
+            enemyTemplate.transform.parent = m_enemyParent;
+            enemyTemplate.transform.localPosition = Vector3.zero;
+            enemyTemplate.transform.localScale = Vector3.one;
+            enemyTemplate.GetComponent<Minion>().Init(true);
+            enemyTemplate.SetActive(false);
 
-            m_enemyTemplates.Add(m_currentEnemyId, tomb);
+            m_enemyTemplates.Add(m_currentEnemyId, enemyTemplate);
 
             m_enemies.Add(m_currentEnemyId, new BetterList<GameObject>());
         }
