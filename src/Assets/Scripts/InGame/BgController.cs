@@ -62,9 +62,9 @@ public class BgController : MonoBehaviour {
         }
     }
     public void ToggleFX(bool on, bool headStart = false) {
-        int costumeId = GameStatus.GetCostume(m_costumeId).FXId;
-        if(m_bgFuryFxs.ContainsKey(costumeId)) {
-            m_bgFuryFxs[costumeId].SetParticleEnable(on);
+        int bgFxId = GameStatus.GetCostume(m_costumeId).FXId;
+        if(m_bgFuryFxs.ContainsKey(bgFxId)) {
+            m_bgFuryFxs[bgFxId].SetParticleEnable(on);
         }
         m_bgLoopers[0].transform.parent.parent.localPosition = new Vector3(0, on ? 10000 : 0, 0);
         m_furyBG.SetActive(!headStart);
