@@ -50,15 +50,14 @@ public class GiftController : PopupController
 		Service.Get<SoundService>().Play(Sound.ClickButton, 0.7f, SoundOpt.None, string.Empty, true, 1f, 128);
 		UIEventTrigger.current.gameObject.SetActive(false);
 		UnityEngine.Object.FindObjectOfType<AdsController>().GA.LogEvent(new EventHitBuilder().SetEventCategory("GamePlay").SetEventAction("FreeGift"));
-		int num;
-		int num2;
-		GameStatus.GetRandomFreeGift(Service.Get<ProfileService>().Self.freeGiftCount, out num, out num2);
-		this.m_rewardAmount.text = string.Format("{0} {1}", num.Format(), Text.Get("Result_Gold").FixForArabic());
-		UserProfile self = Service.Get<ProfileService>().Self;
-		self.coins += num;
-		this.m_waitSeconds = num2;
+		int coin;
+		int waitSeconds;
+		GameStatus.GetRandomFreeGift(Service.Get<ProfileService>().Self.freeGiftCount, out coin, out waitSeconds);
+		this.m_rewardAmount.text = string.Format("{0} {1}", coin.Format(), Text.Get("Result_Gold").FixForArabic());
+		Service.Get<ProfileService>().Self.coins += coin;
+		this.m_waitSeconds = waitSeconds;
 		Service.Get<ProfileService>().Self.freeGiftCount++;
-		Service.Get<ProfileService>().Self.nextFreeGiftTime = (int)Utilities.CurrentTimeStamp + num2;
+		Service.Get<ProfileService>().Self.nextFreeGiftTime = (int)Utilities.CurrentTimeStamp + waitSeconds;
 		Service.Get<ProfileService>().SaveProfileLocally();
 		this.StartTask(this.OpenGiftBoxCoroutine());
 	}
