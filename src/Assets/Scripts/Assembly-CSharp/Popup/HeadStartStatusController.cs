@@ -17,7 +17,7 @@ public class HeadStartStatusController : PopupController
 	private void Awake()
 	{
 		int highestWave = Service.Get<ProfileService>().Self.highestWave;
-		int num = 0;
+		int currentIndex = 0;
 		for (int i = 0; i < GameStatus.HeadStartStatus.size; i++)
 		{
 			if (i == GameStatus.HeadStartStatus.size - 1)
@@ -31,10 +31,10 @@ public class HeadStartStatusController : PopupController
 			this.m_headStartKills[i].text = GameStatus.HeadStartStatus[i]._2.ToString();
 			if (highestWave >= GameStatus.HeadStartStatus[i]._1)
 			{
-				num = i;
+				currentIndex = i;
 			}
 		}
-		this.m_wave.transform.localPosition = new Vector3(-336f, (float)(161 - 90 * num), 0f);
-		this.m_current.transform.localPosition = new Vector3(0f, (float)(161 - 90 * num), 0f);
+		this.m_wave.transform.localPosition = new Vector3(-336f, 161 - 90 * currentIndex, 0f);
+		this.m_current.transform.localPosition = new Vector3(0f, 161 - 90 * currentIndex, 0f);
 	}
 }
