@@ -38,15 +38,15 @@ public class HighScoreController : PopupController
 	{
 		this.m_preview.color = new Color(1f, 1f, 1f, 0f);
 		this.m_callback = callback;
-		int headStartKills = GameStatus.GetHeadStartKills(oldWave);
-		int headStartKills2 = GameStatus.GetHeadStartKills(newWave);
-		if (headStartKills2 > headStartKills)
+		int oldHeadStartKills = GameStatus.GetHeadStartKills(oldWave);
+		int newHeadStartKills = GameStatus.GetHeadStartKills(newWave);
+		if (newHeadStartKills > oldHeadStartKills)
 		{
 			this.m_headstartObj.SetActive(true);
 			this.m_scoreObj.SetPosition(0f, -13.2f, 0f);
-			this.m_headstartKills.text = string.Format("({0})", Mathf.CeilToInt((float)headStartKills));
-			this.m_upIcon.transform.localPosition = this.m_headstartKills.transform.localPosition + (float)this.m_headstartKills.width * Vector3.right;
-			this.StartTask(this.LerpCoroutine((float)headStartKills, (float)headStartKills2));
+			this.m_headstartKills.text = string.Format("({0})", Mathf.CeilToInt(oldHeadStartKills));
+			this.m_upIcon.transform.localPosition = this.m_headstartKills.transform.localPosition + this.m_headstartKills.width * Vector3.right;
+			this.StartTask(this.LerpCoroutine(oldHeadStartKills, newHeadStartKills));
 		}
 		else
 		{
@@ -85,7 +85,6 @@ public class HighScoreController : PopupController
 		TweenColor.Begin(this.m_preview.gameObject, 0.15f, new Color(1f, 1f, 1f, 0f));
 		yield return new WaitForSeconds(0.15f);
 		UtilServiceBinding.SaveImageToGallary(Convert.ToBase64String(texture.EncodeToPNG()));
-		yield break;
 	}
 
 	private IEnumerator LerpCoroutine(float oldKills, float newKills)
@@ -97,9 +96,8 @@ public class HighScoreController : PopupController
 			time -= Time.deltaTime;
 			oldKills = Mathf.Lerp(oldKills, newKills, 0.09f);
 			this.m_headstartKills.text = string.Format("({0})", Mathf.CeilToInt(oldKills));
-			this.m_upIcon.transform.localPosition = this.m_headstartKills.transform.localPosition + (float)this.m_headstartKills.width * Vector3.right;
+			this.m_upIcon.transform.localPosition = this.m_headstartKills.transform.localPosition + this.m_headstartKills.width * Vector3.right;
 			yield return null;
 		}
-		yield break;
 	}
 }
