@@ -65,32 +65,32 @@ public class HowToPlayPopupController : PopupController
 
 	public void HighlightRPSButton(int type)
 	{
-		int num = (!Utilities.IsTaller) ? 0 : 128;
-		float num2 = -AspectRatio.ScreenWidth / 2f + 506f - 330f;
-		float num3 = AspectRatio.ScreenWidth / 2f - 506f - 330f;
+		int tallerOffset = (!Utilities.IsTaller) ? 0 : 128;
+		float leftControlX = -AspectRatio.ScreenWidth / 2f + 506f - 330f;
+		float rightControlX = AspectRatio.ScreenWidth / 2f - 506f - 330f;
 		if (type == RPS.Paper.ToInt())
 		{
 			this.m_highlight1.SetActive(true);
 			this.m_highlight2.SetActive(true);
 			this.m_finger.SetActive(true);
-			float num4 = AspectRatio.ScreenHeight / 2f + 30f + 150f + 5f;
-			float num5 = AspectRatio.ScreenHeight - num4;
+			float topOffset = AspectRatio.ScreenHeight / 2f + 30f + 150f + 5f;
+			float bottomOffset = AspectRatio.ScreenHeight - topOffset;
 			if (PlayerStatus.ControlType == ButtonControl.Left)
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num2, -500f - (float)num, 0f), new Vector4(0f, 0f, num4, 0f));
-				this.m_finger.transform.localPosition = new Vector3(num2 + 160f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(leftControlX, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(leftControlX + 160f, -555f - tallerOffset, 0f);
 			}
 			else if (PlayerStatus.ControlType == ButtonControl.Center)
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(-555f, -500f - (float)num, 0f), new Vector4(0f, 0f, num4, 0f));
-				this.m_finger.transform.localPosition = new Vector3(-400f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(-555f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(-400f, -555f - tallerOffset, 0f);
 			}
 			else
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num3, -500f - (float)num, 0f), new Vector4(0f, 0f, num4, 0f));
-				this.m_finger.transform.localPosition = new Vector3(num3 + 160f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(rightControlX, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(rightControlX + 160f, -555f - tallerOffset, 0f);
 			}
-			this.m_highlight2.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(450f, -30f, 0f), new Vector4(0f, 0f, 0f, num5));
+			this.m_highlight2.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(450f, -30f, 0f), new Vector4(0f, 0f, 0f, bottomOffset));
 			if (GameStatus.TutorialStep == 0)
 			{
 				this.m_textBox1.SetActive(true);
@@ -110,24 +110,24 @@ public class HowToPlayPopupController : PopupController
 			this.m_highlight2.SetActive(true);
 			this.m_finger.SetActive(true);
 			this.m_textBox.SetActive(true);
-			float num6 = AspectRatio.ScreenHeight / 2f + 4f + 150f + 5f;
-			float num7 = AspectRatio.ScreenHeight - num6;
+			float topOffset = AspectRatio.ScreenHeight / 2f + 4f + 150f + 5f;
+			float bottomOffset = AspectRatio.ScreenHeight - topOffset;
 			if (PlayerStatus.ControlType == ButtonControl.Left)
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num2 + 330f, -500f - (float)num, 0f), new Vector4(0f, 0f, num6, 0f));
-				this.m_finger.transform.localPosition = new Vector3(num2 + 330f + 160f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(leftControlX + 330f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(leftControlX + 330f + 160f, -555f - tallerOffset, 0f);
 			}
 			else if (PlayerStatus.ControlType == ButtonControl.Center)
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(-221f, -500f - (float)num, 0f), new Vector4(0f, 0f, num6, 0f));
-				this.m_finger.transform.localPosition = new Vector3(-75f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(-221f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(-75f, -555f - tallerOffset, 0f);
 			}
 			else
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num3 + 330f, -500f - (float)num, 0f), new Vector4(0f, 0f, num6, 0f));
-				this.m_finger.transform.localPosition = new Vector3(num3 + 330f + 160f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(rightControlX + 330f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(rightControlX + 330f + 160f, -555f - tallerOffset, 0f);
 			}
-			this.m_highlight2.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(450f, -4f, 0f), new Vector4(0f, 0f, 0f, num7));
+			this.m_highlight2.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(450f, -4f, 0f), new Vector4(0f, 0f, 0f, bottomOffset));
 			this.m_textBox.transform.localPosition = new Vector3(425f, -265f, 0f);
 			this.m_textLabel.text = Text.Get(string.Format("Tutorial_Weapon_{0}", this.m_textIndex++)).FixForArabic();
 		}
@@ -137,24 +137,24 @@ public class HowToPlayPopupController : PopupController
 			this.m_highlight2.SetActive(true);
 			this.m_finger.SetActive(true);
 			this.m_textBox.SetActive(true);
-			float num8 = AspectRatio.ScreenHeight / 2f - 24f + 150f + 5f;
-			float num9 = AspectRatio.ScreenHeight - num8;
+			float topOffset = AspectRatio.ScreenHeight / 2f - 24f + 150f + 5f;
+			float bottomOffset = AspectRatio.ScreenHeight - topOffset;
 			if (PlayerStatus.ControlType == ButtonControl.Left)
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num2 + 660f, -500f - (float)num, 0f), new Vector4(0f, 0f, num8, 0f));
-				this.m_finger.transform.localPosition = new Vector3(num2 + 660f + 160f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(leftControlX + 660f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(leftControlX + 660f + 160f, -555f - tallerOffset, 0f);
 			}
 			else if (PlayerStatus.ControlType == ButtonControl.Center)
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(111f, -500f - (float)num, 0f), new Vector4(0f, 0f, num8, 0f));
-				this.m_finger.transform.localPosition = new Vector3(256f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(111f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(256f, -555f - tallerOffset, 0f);
 			}
 			else
 			{
-				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num3 + 660f, -500f - (float)num, 0f), new Vector4(0f, 0f, num8, 0f));
-				this.m_finger.transform.localPosition = new Vector3(num3 + 660f + 160f, -555f - (float)num, 0f);
+				this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(rightControlX + 660f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, topOffset, 0f));
+				this.m_finger.transform.localPosition = new Vector3(rightControlX + 660f + 160f, -555f - tallerOffset, 0f);
 			}
-			this.m_highlight2.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(450f, 24f, 0f), new Vector4(0f, 0f, 0f, num9));
+			this.m_highlight2.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(450f, 24f, 0f), new Vector4(0f, 0f, 0f, bottomOffset));
 			this.m_textBox.transform.localPosition = new Vector3(425f, -265f, 0f);
 			this.m_textLabel.text = Text.Get(string.Format("Tutorial_Weapon_{0}", this.m_textIndex++)).FixForArabic();
 		}
@@ -170,9 +170,9 @@ public class HowToPlayPopupController : PopupController
 
 	public void HighlighFuryButton(bool isFuryCharged = false)
 	{
-		int num = (!Utilities.IsTaller) ? 0 : 128;
-		float num2 = AspectRatio.ScreenWidth / 2f - 210f;
-		float num3 = -AspectRatio.ScreenWidth / 2f + 210f;
+		int tallerOffset = (!Utilities.IsTaller) ? 0 : 128;
+		float leftControlX = AspectRatio.ScreenWidth / 2f - 210f;
+		float rightControlX = -AspectRatio.ScreenWidth / 2f + 210f;
 		this.m_highlight2.SetActive(false);
 		this.m_highlight1.SetActive(true);
 		this.m_highlight3.SetActive(false);
@@ -181,10 +181,10 @@ public class HowToPlayPopupController : PopupController
 		this.m_inputer.enabled = !isFuryCharged;
 		if (PlayerStatus.ControlType == ButtonControl.Left)
 		{
-			this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num2, -500f - (float)num, 0f), new Vector4(0f, 0f, 0f, 0f));
+			this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(leftControlX, -500f - tallerOffset, 0f), new Vector4(0f, 0f, 0f, 0f));
 			if (isFuryCharged)
 			{
-				this.m_finger.transform.localPosition = new Vector3(num2 + 120f, -563f - (float)num, 0f);
+				this.m_finger.transform.localPosition = new Vector3(leftControlX + 120f, -563f - tallerOffset, 0f);
 				this.m_textLabel.text = Text.Get("Tutorial_Fury_Release").FixForArabic();
 			}
 			else
@@ -197,10 +197,10 @@ public class HowToPlayPopupController : PopupController
 		}
 		else if (PlayerStatus.ControlType == ButtonControl.Center)
 		{
-			this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(523f, -500f - (float)num, 0f), new Vector4(0f, 0f, 0f, 0f));
+			this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(523f, -500f - tallerOffset, 0f), new Vector4(0f, 0f, 0f, 0f));
 			if (isFuryCharged)
 			{
-				this.m_finger.transform.localPosition = new Vector3(668f, -553f - (float)num, 0f);
+				this.m_finger.transform.localPosition = new Vector3(668f, -553f - tallerOffset, 0f);
 				this.m_textLabel.text = Text.Get("Tutorial_Fury_Release").FixForArabic();
 			}
 			else
@@ -213,10 +213,10 @@ public class HowToPlayPopupController : PopupController
 		}
 		else
 		{
-			this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(num3, -500f - (float)num, 0f), new Vector4(0f, 0f, 0f, 0f));
+			this.m_highlight1.GetComponent<NinePartHighlighter>().SetHighlight(new Vector3(rightControlX, -500f - tallerOffset, 0f), new Vector4(0f, 0f, 0f, 0f));
 			if (isFuryCharged)
 			{
-				this.m_finger.transform.localPosition = new Vector3(num3 + 120f, -553f - (float)num, 0f);
+				this.m_finger.transform.localPosition = new Vector3(rightControlX + 120f, -553f - tallerOffset, 0f);
 				this.m_textLabel.text = Text.Get("Tutorial_Fury_Release").FixForArabic();
 			}
 			else
@@ -298,20 +298,20 @@ public class HowToPlayPopupController : PopupController
 		this.m_textLabel.text = Text.Get("Tutorial_Weapon_1-3").FixForArabic();
 		this.m_textIndex++;
 		(UnityEngine.Object.FindObjectOfType(typeof(ButtonController)) as ButtonController).SetButtonPressable(0);
-		int num = (!Utilities.IsTaller) ? 0 : 128;
-		float num2 = -AspectRatio.ScreenWidth / 2f + 506f - 330f;
-		float num3 = AspectRatio.ScreenWidth / 2f - 506f - 330f;
+		int tallerOffset = (!Utilities.IsTaller) ? 0 : 128;
+		float leftControlX = -AspectRatio.ScreenWidth / 2f + 506f - 330f;
+		float rightControlX = AspectRatio.ScreenWidth / 2f - 506f - 330f;
 		if (PlayerStatus.ControlType == ButtonControl.Left)
 		{
-			this.m_finger.transform.localPosition = new Vector3(num2 + 160f, -555f - (float)num, 0f);
+			this.m_finger.transform.localPosition = new Vector3(leftControlX + 160f, -555f - tallerOffset, 0f);
 		}
 		else if (PlayerStatus.ControlType == ButtonControl.Center)
 		{
-			this.m_finger.transform.localPosition = new Vector3(-400f, -555f - (float)num, 0f);
+			this.m_finger.transform.localPosition = new Vector3(-400f, -555f - tallerOffset, 0f);
 		}
 		else
 		{
-			this.m_finger.transform.localPosition = new Vector3(num3 + 160f, -555f - (float)num, 0f);
+			this.m_finger.transform.localPosition = new Vector3(rightControlX + 160f, -555f - tallerOffset, 0f);
 		}
 		this.m_inputer.enabled = false;
 	}
@@ -372,6 +372,5 @@ public class HowToPlayPopupController : PopupController
 		this.m_highlight3.SetActive(true);
 		this.m_finger.SetActive(true);
 		this.m_finger.transform.localPosition = new Vector3(600f, -50f, 0f);
-		yield break;
 	}
 }
