@@ -54,7 +54,7 @@ public class HowToPlayPopupController : PopupController
 
 	private int m_textIndex = 1;
 
-	private HowToPlayPopupController.Status m_status;
+	private Status m_status;
 
 	private void Awake()
 	{
@@ -240,7 +240,7 @@ public class HowToPlayPopupController : PopupController
 		this.m_finger.SetActive(true);
 		this.m_finger.transform.localPosition = new Vector3(646f, -135f, 0f);
 		this.m_swipeCoinsClicked = false;
-		this.m_status = HowToPlayPopupController.Status.TextBox3;
+		this.m_status = Status.TextBox3;
 		this.m_inputer.enabled = true;
 	}
 
@@ -252,7 +252,7 @@ public class HowToPlayPopupController : PopupController
 		this.m_highlight3.SetActive(false);
 		this.m_textBox.SetActive(false);
 		this.m_finger.SetActive(false);
-		this.m_status = HowToPlayPopupController.Status.WatchVideo;
+		this.m_status = Status.WatchVideo;
 		this.StartTask(this.ShowHighlightCoroutine());
 	}
 
@@ -288,7 +288,7 @@ public class HowToPlayPopupController : PopupController
 		this.m_textBox2.SetActive(true);
 		this.m_textBox2.transform.localPosition = this.m_highlight1.transform.localPosition + 350f * Vector3.up;
 		this.m_finger.transform.localPosition = this.m_textBox2.transform.localPosition + new Vector3(200f, -100f, 0f);
-		this.m_status = HowToPlayPopupController.Status.TextBox2;
+		this.m_status = Status.TextBox2;
 	}
 
 	public void ClickOnTextBox2()
@@ -322,7 +322,7 @@ public class HowToPlayPopupController : PopupController
 		this.m_highlight1.SetActive(false);
 		this.m_finger.SetActive(false);
 		this.m_swipeCoinsClicked = true;
-		this.m_status = HowToPlayPopupController.Status.TextBox;
+		this.m_status = Status.TextBox;
 	}
 
 	public void OnProcced()
@@ -330,19 +330,19 @@ public class HowToPlayPopupController : PopupController
 		Service.Get<SoundService>().Play(Sound.ClickButton, 0.7f, SoundOpt.None, string.Empty, true, 1f, 128);
 		switch (this.m_status)
 		{
-		case HowToPlayPopupController.Status.TextBox1:
+		case Status.TextBox1:
 			this.ClickOnTextBox1();
 			break;
-		case HowToPlayPopupController.Status.TextBox2:
+		case Status.TextBox2:
 			this.ClickOnTextBox2();
 			break;
-		case HowToPlayPopupController.Status.TextBox3:
+		case Status.TextBox3:
 			this.ClickOnTextBox3();
 			break;
-		case HowToPlayPopupController.Status.TextBox:
+		case Status.TextBox:
 			this.ClickOnTextBox();
 			break;
-		case HowToPlayPopupController.Status.WatchVideo:
+		case Status.WatchVideo:
 			ButtonController.FindObjectOfType<ButtonController>().OnWatchVideo();
 			PlayerStatus.SetWatchedVideo();
 			this.CloseWithoutEvent(string.Empty);
