@@ -110,28 +110,28 @@ public class Data
         GameStatus.HasExtraLife = extralife;
 
         // Decide if an appearing monster is an special minion
-        int isSpecial = 0;
+        int specialCostumeId = 0;
         int appearPosition = 0;
         if (costumeId == 2)
         {
             // Tumbleweed
-            isSpecial = 100;
+            specialCostumeId = 100;
             appearPosition = UnityEngine.Random.Range(35, 46);
         }
         else if (costumeId == 14)
         {
             // Santa
-            isSpecial = 101;
+            specialCostumeId = 101;
             appearPosition = UnityEngine.Random.Range(55, 66);
         }
         else if (costumeId == 19)
         {
             // Bee
-            isSpecial = 102;
+            specialCostumeId = 102;
             appearPosition = UnityEngine.Random.Range(55, 66);
         }
 
-        data.AddField("specialCostume", isSpecial);
+        data.AddField("specialCostume", specialCostumeId);
         data.AddField("appearPosition", appearPosition);
 
         // Subtract coins
