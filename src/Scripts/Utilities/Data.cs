@@ -41,9 +41,7 @@ public class Data
     {
         // Concat strings and return sha1 hex string representation
         // (DMP\Domain Math Problem 85. Change Hash)
-        string initialHex = Utilities.GetSha1Hex(string.Format("Technical hacking will make the game less fun.-{0}-{1}-{2}-{3}", AppConstants.ClientVersion, sequenceId, costumeId, startTime));
-
-        return initialHex;
+        return Utilities.GetSha1Hex(string.Format("Technical hacking will make the game less fun.-{0}-{1}-{2}-{3}", AppConstants.ClientVersion, sequenceId, costumeId, startTime));
     }
 
     public static string GetCurrentHash(string hash, int sequenceId, int kill)
