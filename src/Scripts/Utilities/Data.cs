@@ -21,14 +21,14 @@ public class Data
         string[] sequences = minionFile.text.Split('\n');
         for(int i = 0, l = sequences.Length; i < l ; ++i)
         {
-            BetterList<char> tempSequences = new BetterList<char>();
+            BetterList<char> sequence = new BetterList<char>();
             for(int j = 0; j < sequences[i].Length; ++j)
             {
-                tempSequences.Add(sequences[i][j]);
+                sequence.Add(sequences[i][j]);
             }
 
             // Add to the list
-            m_minions.Add(tempSequences);
+            m_minions.Add(sequence);
         }
 
         D.Log("---> How many unique sequence: " + m_minions.size);
