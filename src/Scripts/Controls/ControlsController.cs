@@ -27,17 +27,17 @@ public class ControlsController : MonoBehaviour {
 			{
 				m_controlSelectionMarkers[i].enabled = true;
 				m_controlFrames[i].color = new Color(1,1,1,1);
-				UISprite[] sprite = m_controlButtons[i].GetComponentsInChildren<UISprite>();
-				foreach(UISprite s in sprite) {
-						s.color = new Color(1,1,1,1);
+				UISprite[] sprites = m_controlButtons[i].GetComponentsInChildren<UISprite>();
+				foreach(UISprite sprite in sprites) {
+						sprite.color = new Color(1,1,1,1);
 				}
 			}
 			else {
 				m_controlSelectionMarkers[i].enabled = false;
 				m_controlFrames[i].color = new Color(0,0,0,1);
-				UISprite[] sprite = m_controlButtons[i].GetComponentsInChildren<UISprite>();
-				foreach(UISprite s in sprite) {
-						s.color = new Color(0,0,0,1);
+				UISprite[] sprites = m_controlButtons[i].GetComponentsInChildren<UISprite>();
+				foreach(UISprite sprite in sprites) {
+						sprite.color = new Color(0,0,0,1);
 				}
 			}
 		}
