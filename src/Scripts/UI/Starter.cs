@@ -27,8 +27,8 @@ public class Starter : MonoBehaviour {
         }
 
 		//load fury upgrade map
-        TextAsset csv2 = Service.Get<AssetService>().LoadFromResource("", "FuryUpgrade") as TextAsset;
-        BetterList<string> upgradeList = csv2.text.Parse("^").GetJsonFromTable(0);
+        TextAsset upgradeCsv = Service.Get<AssetService>().LoadFromResource("", "FuryUpgrade") as TextAsset;
+        BetterList<string> upgradeList = upgradeCsv.text.Parse("^").GetJsonFromTable(0);
 
         GameStatus.FuryMap = new Dictionary<int, Fury>();
         foreach (string item in upgradeList)
@@ -40,9 +40,9 @@ public class Starter : MonoBehaviour {
 	
 	void Start () {
         GameCenterManager.MakeAlive();
-        GameCenterManager.AuthenticateUser((bool obj) => 
+        GameCenterManager.AuthenticateUser((bool authenticated) => 
         {
-            D.Log("---> Login game center: " + obj);
+            D.Log("---> Login game center: " + authenticated);
             GameCenterManager.LoadAchievements();
         });
 
@@ -112,9 +112,9 @@ public class Starter : MonoBehaviour {
 
 		if (PlayerStatus.IsFacebookUser())
         {
-			Service.Get<FacebookService>().Login((object[] s) =>
+			Service.Get<FacebookService>().Login((object[] result) =>
 			{
-				bool isSucceed = (bool)s[0];
+				bool isSucceed = (bool)result[0];
 
 				if (!isSucceed)
 				{
@@ -153,9 +153,9 @@ public class Starter : MonoBehaviour {
 
 					D.Log("----> Session Id: " + PlayerStatus.SessionId);
 
-                    string[] array = PlayerStatus.SessionId.Split('-');
+                    string[] sessionParts = PlayerStatus.SessionId.Split('-');
 
-                    PlayerStatus.UserId = array[array.Length - 1];
+                    PlayerStatus.UserId = sessionParts[sessionParts.Length - 1];
 
                     UtilServiceBinding.SaveUserIdToParse(PlayerStatus.UserId);
 
