@@ -26,7 +26,7 @@ public class PageIndicator : MonoBehaviour
 
             if(i > m_indicators.size - 1)
             {
-                newIndicator = Instantiate(m_indicatorTemplate) as UISprite;
+                newIndicator = Instantiate(m_indicatorTemplate);
                 newIndicator.transform.parent = transform;
                 newIndicator.transform.localPosition = Vector3.zero;
                 newIndicator.transform.localScale = Vector3.one;
