@@ -12,12 +12,12 @@ public class Test : MonoBehaviour
         {
             int x = i % 4;
             int y = i / 4;
-            UISprite uisprite = UnityEngine.Object.Instantiate<UISprite>(this.m_template);
-            uisprite.transform.parent = this.m_template.transform.parent;
-            uisprite.transform.localScale = Vector3.one;
-            uisprite.transform.localPosition = Vector3.zero;
-            uisprite.enabled = false;
-            this.m_units.Add(new GridPos(x, y), uisprite);
+            UISprite unit = UnityEngine.Object.Instantiate<UISprite>(this.m_template);
+            unit.transform.parent = this.m_template.transform.parent;
+            unit.transform.localScale = Vector3.one;
+            unit.transform.localPosition = Vector3.zero;
+            unit.enabled = false;
+            this.m_units.Add(new GridPos(x, y), unit);
         }
         this.ResetGame();
     }
@@ -26,9 +26,9 @@ public class Test : MonoBehaviour
     {
         foreach (GridPos gridPos in this.m_units.Keys)
         {
-            int num = UnityEngine.Random.Range(0, 3);
-            this.m_units[gridPos].name = num.ToString();
-            this.m_units[gridPos].spriteName = string.Format("btn_{0}", num.ToEnum<RPS>().ToString().ToLower());
+            int sign = UnityEngine.Random.Range(0, 3);
+            this.m_units[gridPos].name = sign.ToString();
+            this.m_units[gridPos].spriteName = string.Format("btn_{0}", sign.ToEnum<RPS>().ToString().ToLower());
             this.m_units[gridPos].transform.localPosition = new Vector3((float)(-380 + gridPos.X * 254), (float)(326 - gridPos.Y * 220));
             this.m_units[gridPos].enabled = true;
         }
@@ -51,22 +51,22 @@ public class Test : MonoBehaviour
         {
             return;
         }
-        Vector3 vector = Input.mousePosition;
-        float num = vector.x - this.m_startPos.x;
-        float num2 = vector.y - this.m_startPos.y;
-        if (num <= -100f)
+        Vector3 endPos = Input.mousePosition;
+        float deltaX = endPos.x - this.m_startPos.x;
+        float deltaY = endPos.y - this.m_startPos.y;
+        if (deltaX <= -100f)
         {
             this.TryMoveXDirection(true);
         }
-        else if (num >= 100f)
+        else if (deltaX >= 100f)
         {
             this.TryMoveXDirection(false);
         }
-        else if (num2 >= 100f)
+        else if (deltaY >= 100f)
         {
             this.TryMoveYDirection(true);
         }
-        else if (num2 <= -100f)
+        else if (deltaY <= -100f)
         {
             this.TryMoveYDirection(false);
         }
@@ -74,17 +74,17 @@ public class Test : MonoBehaviour
 
     private void TryMoveYDirection(bool up)
     {
-        bool flag = false;
+        bool moved = false;
         for (int i = 0; i < 4; i++)
         {
             if (up)
             {
-                List<int> list = new List<int>();
+                List<int> merged = new List<int>();
                 for (int j = 0; j < 3; j++)
                 {
-                    GridPos gridPos = new GridPos(i, j);
+                    GridPos pos = new GridPos(i, j);
                     GridPos top = new GridPos(i, j + 1);
-                    if (this.m_units[gridPos].enabled)
+                    if (this.m_units[pos].enabled)
                     {
                         while (top.Y < 4 && !this.m_units[top].enabled)
                         {
@@ -93,80 +93,80 @@ public class Test : MonoBehaviour
                         }
                         if (top.Y < 4)
                         {
-                            int num = int.Parse(this.m_units[gridPos].name);
-                            int num2 = int.Parse(this.m_units[top].name);
-                            if ((num - num2 + 3) % 3 == 1)
+                            int sign = int.Parse(this.m_units[pos].name);
+                            int topSign = int.Parse(this.m_units[top].name);
+                            if ((sign - topSign + 3) % 3 == 1)
                             {
                                 this.m_units[top].enabled = false;
                                 j++;
-                                list.Add(gridPos.Y);
+                                merged.Add(pos.Y);
                             }
                         }
                     }
                 }
-                int num3 = 0;
+                int targetY = 0;
                 for (int k = 0; k < 4; k++)
                 {
-                    GridPos gridPos2 = new GridPos(i, k);
-                    if (this.m_units[gridPos2].enabled)
+                    GridPos unitPos = new GridPos(i, k);
+                    if (this.m_units[unitPos].enabled)
                     {
-                        bool highlight = list.Remove(k);
-                        Vector3 endPosition = new Vector3((float)(-380 + i * 254), (float)(326 - num3 * 220));
-                        if (k != num3)
+                        bool highlight = merged.Remove(k);
+                        Vector3 endPosition = new Vector3((float)(-380 + i * 254), (float)(326 - targetY * 220));
+                        if (k != targetY)
                         {
-                            flag = true;
+                            moved = true;
                         }
-                        this.StartTask(this.MoveCoroutine(gridPos2, new GridPos(i, num3), endPosition, highlight));
-                        num3++;
+                        this.StartTask(this.MoveCoroutine(unitPos, new GridPos(i, targetY), endPosition, highlight));
+                        targetY++;
                     }
                 }
             }
             else
             {
-                List<int> list2 = new List<int>();
-                for (int l = 3; l > 0; l--)
+                List<int> merged = new List<int>();
+                for (int j = 3; j > 0; j--)
                 {
-                    GridPos gridPos3 = new GridPos(i, l);
-                    GridPos gridPos4 = new GridPos(i, l - 1);
-                    if (this.m_units[gridPos3].enabled)
+                    GridPos pos = new GridPos(i, j);
+                    GridPos bottom = new GridPos(i, j - 1);
+                    if (this.m_units[pos].enabled)
                     {
-                        while (gridPos4.Y >= 0 && !this.m_units[gridPos4].enabled)
+                        while (bottom.Y >= 0 && !this.m_units[bottom].enabled)
                         {
-                            gridPos4 = gridPos4.GetBelow(1);
-                            l--;
+                            bottom = bottom.GetBelow(1);
+                            j--;
                         }
-                        if (gridPos4.Y >= 0)
+                        if (bottom.Y >= 0)
                         {
-                            int num4 = int.Parse(this.m_units[gridPos3].name);
-                            int num5 = int.Parse(this.m_units[gridPos4].name);
-                            if ((num4 - num5 + 3) % 3 == 1)
+                            int sign = int.Parse(this.m_units[pos].name);
+                            int bottomSign = int.Parse(this.m_units[bottom].name);
+                            if ((sign - bottomSign + 3) % 3 == 1)
                             {
-                                this.m_units[gridPos4].enabled = false;
-                                l--;
-                                list2.Add(gridPos3.Y);
+                                this.m_units[bottom].enabled = false;
+                                j--;
+                                merged.Add(pos.Y);
                             }
                         }
                     }
                 }
-                int num6 = 3;
-                for (int m = 3; m >= 0; m--)
+                int targetY = 3;
+                for (int k = 3; k >= 0; k--)
                 {
-                    GridPos gridPos5 = new GridPos(i, m);
-                    if (this.m_units[gridPos5].enabled)
+                    GridPos unitPos = new GridPos(i, k);
+                    if (this.m_units[unitPos].enabled)
                     {
-                        bool highlight2 = list2.Remove(m);
-                        Vector3 endPosition2 = new Vector3((float)(-380 + i * 254), (float)(326 - num6 * 220));
-                        if (m != num6)
+                        bool highlight = merged.Remove(k);
+                        Vector3 endPosition = new Vector3((float)(-380 + i * 254), (float)(326 - targetY * 220));
+                        if (k != targetY)
                         {
-                            flag = true;
+                            moved = true;
                         }
-                        this.StartTask(this.MoveCoroutine(gridPos5, new GridPos(i, num6), endPosition2, highlight2));
-                        num6--;
+                        this.StartTask(this.MoveCoroutine(unitPos, new GridPos(i, targetY), endPosition, highlight));
+                        targetY--;
                     }
                 }
             }
         }
-        if (flag)
+        if (moved)
         {
             this.StartTask(this.GenerateCoroutine());
         }
@@ -179,17 +179,17 @@ public class Test : MonoBehaviour
 
     private void TryMoveXDirection(bool left)
     {
-        bool flag = false;
+        bool moved = false;
         for (int i = 0; i < 4; i++)
         {
             if (left)
             {
-                List<int> list = new List<int>();
+                List<int> merged = new List<int>();
                 for (int j = 0; j < 3; j++)
                 {
-                    GridPos gridPos = new GridPos(j, i);
+                    GridPos pos = new GridPos(j, i);
                     GridPos right = new GridPos(j + 1, i);
-                    if (this.m_units[gridPos].enabled)
+                    if (this.m_units[pos].enabled)
                     {
                         while (right.X < 4 && !this.m_units[right].enabled)
                         {
@@ -198,80 +198,80 @@ public class Test : MonoBehaviour
                         }
                         if (right.X < 4)
                         {
-                            int num = int.Parse(this.m_units[gridPos].name);
-                            int num2 = int.Parse(this.m_units[right].name);
-                            if ((num - num2 + 3) % 3 == 1)
+                            int sign = int.Parse(this.m_units[pos].name);
+                            int rightSign = int.Parse(this.m_units[right].name);
+                            if ((sign - rightSign + 3) % 3 == 1)
                             {
                                 this.m_units[right].enabled = false;
                                 j++;
-                                list.Add(gridPos.X);
+                                merged.Add(pos.X);
                             }
                         }
                     }
                 }
-                int num3 = 0;
+                int targetX = 0;
                 for (int k = 0; k < 4; k++)
                 {
-                    GridPos gridPos2 = new GridPos(k, i);
-                    if (this.m_units[gridPos2].enabled)
+                    GridPos unitPos = new GridPos(k, i);
+                    if (this.m_units[unitPos].enabled)
                     {
-                        bool highlight = list.Remove(k);
-                        Vector3 endPosition = new Vector3((float)(-380 + num3 * 254), (float)(326 - i * 220));
-                        if (k != num3)
+                        bool highlight = merged.Remove(k);
+                        Vector3 endPosition = new Vector3((float)(-380 + targetX * 254), (float)(326 - i * 220));
+                        if (k != targetX)
                         {
-                            flag = true;
+                            moved = true;
                         }
-                        this.StartTask(this.MoveCoroutine(gridPos2, new GridPos(num3, i), endPosition, highlight));
-                        num3++;
+                        this.StartTask(this.MoveCoroutine(unitPos, new GridPos(targetX, i), endPosition, highlight));
+                        targetX++;
                     }
                 }
             }
             else
             {
-                List<int> list2 = new List<int>();
-                for (int l = 3; l > 0; l--)
+                List<int> merged = new List<int>();
+                for (int j = 3; j > 0; j--)
                 {
-                    GridPos gridPos3 = new GridPos(l, i);
-                    GridPos gridPos4 = new GridPos(l - 1, i);
-                    if (this.m_units[gridPos3].enabled)
+                    GridPos pos = new GridPos(j, i);
+                    GridPos leftPos = new GridPos(j - 1, i);
+                    if (this.m_units[pos].enabled)
                     {
-                        while (gridPos4.X >= 0 && !this.m_units[gridPos4].enabled)
+                        while (leftPos.X >= 0 && !this.m_units[leftPos].enabled)
                         {
-                            gridPos4 = gridPos4.GetLeft(1);
-                            l--;
+                            leftPos = leftPos.GetLeft(1);
+                            j--;
                         }
-                        if (gridPos4.X >= 0)
+                        if (leftPos.X >= 0)
                         {
-                            int num4 = int.Parse(this.m_units[gridPos3].name);
-                            int num5 = int.Parse(this.m_units[gridPos4].name);
-                            if ((num4 - num5 + 3) % 3 == 1)
+                            int sign = int.Parse(this.m_units[pos].name);
+                            int leftSign = int.Parse(this.m_units[leftPos].name);
+                            if ((sign - leftSign + 3) % 3 == 1)
                             {
-                                this.m_units[gridPos4].enabled = false;
-                                l--;
-                                list2.Add(gridPos3.X);
+                                this.m_units[leftPos].enabled = false;
+                                j--;
+                                merged.Add(pos.X);
                             }
                         }
                     }
                 }
-                int num6 = 3;
-                for (int m = 3; m >= 0; m--)
+                int targetX = 3;
+                for (int k = 3; k >= 0; k--)
                 {
-                    GridPos gridPos5 = new GridPos(m, i);
-                    if (this.m_units[gridPos5].enabled)
+                    GridPos unitPos = new GridPos(k, i);
+                    if (this.m_units[unitPos].enabled)
                     {
-                        bool highlight2 = list2.Remove(m);
-                        Vector3 endPosition2 = new Vector3((float)(-380 + num6 * 254), (float)(326 - i * 220));
-                        if (m != num6)
+                        bool highlight = merged.Remove(k);
+                        Vector3 endPosition = new Vector3((float)(-380 + targetX * 254), (float)(326 - i * 220));
+                        if (k != targetX)
                         {
-                            flag = true;
+                            moved = true;
                         }
-                        this.StartTask(this.MoveCoroutine(gridPos5, new GridPos(num6, i), endPosition2, highlight2));
-                        num6--;
+                        this.StartTask(this.MoveCoroutine(unitPos, new GridPos(targetX, i), endPosition, highlight));
+                        targetX--;
                     }
                 }
             }
         }
-        if (flag)
+        if (moved)
         {
             this.StartTask(this.GenerateCoroutine());
         }
@@ -306,37 +306,37 @@ public class Test : MonoBehaviour
     private IEnumerator GenerateCoroutine()
     {
         yield return new WaitForSeconds(0.2f);
-        List<GridPos> list = new List<GridPos>();
+        List<GridPos> emptyPositions = new List<GridPos>();
         foreach (GridPos gridPos in this.m_units.Keys)
         {
             if (!this.m_units[gridPos].enabled)
             {
-                list.Add(gridPos);
+                emptyPositions.Add(gridPos);
             }
         }
-        if (list.Count > 0)
+        if (emptyPositions.Count > 0)
         {
-            int index = UnityEngine.Random.Range(0, list.Count);
-            int num = UnityEngine.Random.Range(0, 3);
-            this.m_units[list[index]].name = num.ToString();
-            this.m_units[list[index]].spriteName = string.Format("btn_{0}", num.ToEnum<RPS>().ToString().ToLower());
-            this.m_units[list[index]].transform.localPosition = new Vector3((float)(-380 + list[index].X * 254), (float)(326 - list[index].Y * 220));
-            this.m_units[list[index]].enabled = true;
+            int index = UnityEngine.Random.Range(0, emptyPositions.Count);
+            int sign = UnityEngine.Random.Range(0, 3);
+            this.m_units[emptyPositions[index]].name = sign.ToString();
+            this.m_units[emptyPositions[index]].spriteName = string.Format("btn_{0}", sign.ToEnum<RPS>().ToString().ToLower());
+            this.m_units[emptyPositions[index]].transform.localPosition = new Vector3((float)(-380 + emptyPositions[index].X * 254), (float)(326 - emptyPositions[index].Y * 220));
+            this.m_units[emptyPositions[index]].enabled = true;
         }
         yield break;
     }
 
     private bool GameWin()
     {
-        int num = 0;
+        int count = 0;
         foreach (GridPos gridPos in this.m_units.Keys)
         {
             if (this.m_units[gridPos].enabled)
             {
-                num++;
+                count++;
             }
         }
-        return num == 1;
+        return count == 1;
     }
 
     [SerializeField]
