@@ -10,25 +10,25 @@ public class SpecialCostumeController : PopupController
 	{
 		this.m_preview.alpha = 0f;
 		int selectedCostumeId = Service.Get<ProfileService>().Self.selectedCostumeId;
-		GameObject gameObject = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", selectedCostumeId));
-		gameObject.transform.parent = this.m_minionParent.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.SetActive(true);
-		gameObject.GetComponent<Minion>().Idle(RPS.Paper);
-		foreach (Transform transform in gameObject.GetComponentsInChildren<Transform>(true))
+		GameObject costume = Service.Get<AssetService>().LoadPrefab("Popups", string.Format("Minion{0:000}", selectedCostumeId));
+		costume.transform.parent = this.m_minionParent.transform;
+		costume.transform.localPosition = Vector3.zero;
+		costume.transform.localScale = Vector3.one;
+		costume.SetActive(true);
+		costume.GetComponent<Minion>().Idle(RPS.Paper);
+		foreach (Transform child in costume.GetComponentsInChildren<Transform>(true))
 		{
-			transform.gameObject.layer = base.gameObject.layer;
+			child.gameObject.layer = base.gameObject.layer;
 		}
 		this.m_name.text = Text.Get(string.Format("Minion_{0:000}", selectedCostumeId)).FixForArabic();
 		Service.Get<SoundService>().Play("SoundBible", 0.7f, SoundOpt.None, string.Empty, true, 1f, 128);
 		BetterList<UserProfile> friends = UnityEngine.Object.FindObjectOfType<GameController>().Friends;
-		BetterList<string> betterList = new BetterList<string>();
+		BetterList<string> notifiedFriendIds = new BetterList<string>();
 		foreach (UserProfile userProfile in friends)
 		{
 			if (userProfile.overtakenNoti)
 			{
-				betterList.Add(userProfile.userId.ToString());
+				notifiedFriendIds.Add(userProfile.userId.ToString());
 			}
 		}
 		if (GameStatus.SpecialMinionAchievements.ContainsKey(selectedCostumeId))
