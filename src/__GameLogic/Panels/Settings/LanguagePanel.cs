@@ -12,29 +12,29 @@ public class LanguagePanel : PopupController
     {
         m_template.SetActive(false);
 
-        int z = 0;
+        int index = 0;
         foreach (var itemPair in Text.LanguageDisplayMap)
         {
-            GameObject mobj = null;
-            if (z <= m_languageObjs.size - 1)
+            GameObject languageObj = null;
+            if (index <= m_languageObjs.size - 1)
             {
-                mobj = m_languageObjs[z];
+                languageObj = m_languageObjs[index];
             }
             else
             {
-                mobj = (GameObject)GameObject.Instantiate(m_template);
-                mobj.transform.parent = m_template.transform.parent;
-                mobj.transform.localScale = Vector3.one;
-                m_languageObjs.Add(mobj);
+                languageObj = (GameObject)GameObject.Instantiate(m_template);
+                languageObj.transform.parent = m_template.transform.parent;
+                languageObj.transform.localScale = Vector3.one;
+                m_languageObjs.Add(languageObj);
             }
 
-            mobj.SetActive(true);
+            languageObj.SetActive(true);
 
-            mobj.name = itemPair.Key;
-            mobj.transform.localPosition = new Vector3(-500 + 500 * (z % 3), 40 - 160 * (z / 3), 0);
-            mobj.GetComponent<LanguageItem>().SetLanuauge(itemPair.Key);
+            languageObj.name = itemPair.Key;
+            languageObj.transform.localPosition = new Vector3(-500 + 500 * (index % 3), 40 - 160 * (index / 3), 0);
+            languageObj.GetComponent<LanguageItem>().SetLanuauge(itemPair.Key);
 
-            z++;
+            index++;
         }
     }
 
