@@ -156,10 +156,10 @@ public class FacebookService : CSingleton
     {
         string query = "me/friends";
 
-        var query2 = new Dictionary<string, string>();
+        var formData = new Dictionary<string, string>();
 
-        query2.Add("offset", "0");
-        query2.Add("limit", "50");
+        formData.Add("offset", "0");
+        formData.Add("limit", "50");
 
 
         FB.API(query, HttpMethod.GET, delegate (IGraphResult result) {
@@ -170,8 +170,8 @@ public class FacebookService : CSingleton
             else if (!string.IsNullOrEmpty(result.RawResult))
             {
                 D.Log("Success Response:\n" + result.RawResult);
-                JSONObject result1 = new JSONObject(result.RawResult);
-                JSONObject data = result1["data"];
+                JSONObject json = new JSONObject(result.RawResult);
+                JSONObject data = json["data"];
 
                 for (int i = 0; i < data.list.Count; ++i)
                 {
@@ -189,7 +189,7 @@ public class FacebookService : CSingleton
             {
                 D.Log("Empty Response\n");
             }
-        }, query2);
+        }, formData);
 
 
     }
@@ -226,10 +226,8 @@ public class FacebookService : CSingleton
 
     void SendRequest(string title, string message)
     {
-        string m = message;
-
         FB.AppRequest(
-            message: m,
+            message: message,
             to: null,
             filters: new List<object>() { "app_non_users", "app_users" },
             excludeIds: null, 
@@ -244,12 +242,12 @@ public class FacebookService : CSingleton
                 else if (!string.IsNullOrEmpty(result.RawResult))
                 {
                     D.Log("Success Response:\n" + result.RawResult);
-                    JSONObject result1 = new JSONObject(result.RawResult);
+                    JSONObject json = new JSONObject(result.RawResult);
 
-                    if (result1.HasField("to") && result1["to"].list.Count > 0 &&
-                        result1["to"][0].type != JSONObject.Type.NULL)
+                    if (json.HasField("to") && json["to"].list.Count > 0 &&
+                        json["to"][0].type != JSONObject.Type.NULL)
                     {
-                        HandleSendRequestCallback(result1["to"].list.Count);
+                        HandleSendRequestCallback(json["to"].list.Count);
                     }
                 }
                 else
