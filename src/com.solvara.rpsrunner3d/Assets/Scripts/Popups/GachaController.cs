@@ -58,7 +58,7 @@ public class GachaController : PopupController
             m_animation.Play("gacha_idle");
         }
         
-        Service.Get<ProfileService>().Self.coins -= 1200;
+        Service.Get<ProfileService>().Self.coins -= GameStatus.GachaCost;
         Service.Get<PopupService>().Topbar.SetValue();
         int costumeId = GameStatus.GetGachaCostume(Service.Get<ProfileService>().Self.unlockedCostumes);
         m_name.text = Text.Get(string.Format("Minion_{0:000}", costumeId)).FixForArabic();
