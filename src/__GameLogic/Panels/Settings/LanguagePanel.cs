@@ -22,7 +22,7 @@ public class LanguagePanel : PopupController
             }
             else
             {
-                languageObj = (GameObject)GameObject.Instantiate(m_template);
+                languageObj = GameObject.Instantiate(m_template);
                 languageObj.transform.parent = m_template.transform.parent;
                 languageObj.transform.localScale = Vector3.one;
                 m_languageObjs.Add(languageObj);

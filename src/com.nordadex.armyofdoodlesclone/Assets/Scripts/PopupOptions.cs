@@ -22,7 +22,7 @@ public class PopupOptions : MonoBehaviour
 			int step = 1;
 			foreach (GameObject option in this.m_options)
 			{
-				TweenPosition.Begin(option, 0.2f, new Vector3((float)step * this.m_space * this.m_direction.x, (float)step * this.m_space * this.m_direction.y, 0f));
+				TweenPosition.Begin(option, 0.2f, new Vector3(step * this.m_space * this.m_direction.x, step * this.m_space * this.m_direction.y, 0f));
 				TweenScale.Begin(option, 0.2f, Vector3.one);
 				step++;
 			}

@@ -29,7 +29,7 @@ public class Test : MonoBehaviour
             int sign = UnityEngine.Random.Range(0, 3);
             this.m_units[gridPos].name = sign.ToString();
             this.m_units[gridPos].spriteName = string.Format("btn_{0}", sign.ToEnum<RPS>().ToString().ToLower());
-            this.m_units[gridPos].transform.localPosition = new Vector3((float)(-380 + gridPos.X * 254), (float)(326 - gridPos.Y * 220));
+            this.m_units[gridPos].transform.localPosition = new Vector3(-380 + gridPos.X * 254, 326 - gridPos.Y * 220);
             this.m_units[gridPos].enabled = true;
         }
         this.m_label.text = "Clear the board with only one element left to win!";
@@ -111,7 +111,7 @@ public class Test : MonoBehaviour
                     if (this.m_units[unitPos].enabled)
                     {
                         bool highlight = merged.Remove(k);
-                        Vector3 endPosition = new Vector3((float)(-380 + i * 254), (float)(326 - targetY * 220));
+                        Vector3 endPosition = new Vector3(-380 + i * 254, 326 - targetY * 220);
                         if (k != targetY)
                         {
                             moved = true;
@@ -155,7 +155,7 @@ public class Test : MonoBehaviour
                     if (this.m_units[unitPos].enabled)
                     {
                         bool highlight = merged.Remove(k);
-                        Vector3 endPosition = new Vector3((float)(-380 + i * 254), (float)(326 - targetY * 220));
+                        Vector3 endPosition = new Vector3(-380 + i * 254, 326 - targetY * 220);
                         if (k != targetY)
                         {
                             moved = true;
@@ -216,7 +216,7 @@ public class Test : MonoBehaviour
                     if (this.m_units[unitPos].enabled)
                     {
                         bool highlight = merged.Remove(k);
-                        Vector3 endPosition = new Vector3((float)(-380 + targetX * 254), (float)(326 - i * 220));
+                        Vector3 endPosition = new Vector3(-380 + targetX * 254, 326 - i * 220);
                         if (k != targetX)
                         {
                             moved = true;
@@ -260,7 +260,7 @@ public class Test : MonoBehaviour
                     if (this.m_units[unitPos].enabled)
                     {
                         bool highlight = merged.Remove(k);
-                        Vector3 endPosition = new Vector3((float)(-380 + targetX * 254), (float)(326 - i * 220));
+                        Vector3 endPosition = new Vector3(-380 + targetX * 254, 326 - i * 220);
                         if (k != targetX)
                         {
                             moved = true;
@@ -320,7 +320,7 @@ public class Test : MonoBehaviour
             int sign = UnityEngine.Random.Range(0, 3);
             this.m_units[emptyPositions[index]].name = sign.ToString();
             this.m_units[emptyPositions[index]].spriteName = string.Format("btn_{0}", sign.ToEnum<RPS>().ToString().ToLower());
-            this.m_units[emptyPositions[index]].transform.localPosition = new Vector3((float)(-380 + emptyPositions[index].X * 254), (float)(326 - emptyPositions[index].Y * 220));
+            this.m_units[emptyPositions[index]].transform.localPosition = new Vector3(-380 + emptyPositions[index].X * 254, 326 - emptyPositions[index].Y * 220);
             this.m_units[emptyPositions[index]].enabled = true;
         }
         yield break;

@@ -33,7 +33,7 @@ public class FuryOrbs : MonoBehaviour
             }
             else
             {
-                furyObj = GameObject.Instantiate(m_furyTemplate) as GameObject;
+                furyObj = GameObject.Instantiate(m_furyTemplate);
                 furyObj.transform.parent = m_furyTemplate.transform.parent;
                 furyObj.transform.localScale = Vector3.one;
                 m_furies.Add(furyObj);
