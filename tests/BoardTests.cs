@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The RPS board (JOBS.md 27): the example's Test scene, played by swipes. Scissor beats paper, rock beats scissor,
+// The RPS board: the example's Test scene, played by swipes. Scissor beats paper, rock beats scissor,
 // paper beats rock; a swipe drops a sign that meets one on its way which beats it.
 public class BoardTests
 {

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// HTTP requests (JOBS.md 26): HttpTask against a small server of the test's own on 127.0.0.1.
+// HTTP requests: HttpTask against a small server of the test's own on 127.0.0.1.
 public class HttpTaskTests
 {
 	// Serves one test on a free port of 127.0.0.1: logs each request ("METHOD body MCSESS") and hands it to the test's

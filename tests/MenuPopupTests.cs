@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The menu's popups (JOBS.md 7-11, 15, 18-20), opened by the buttons that open them on the example.
+// The menu's popups, opened by the buttons that open them on the example.
 public class MenuPopupTests
 {
 	static GameObject Part<T>(string path) where T : Component

@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityExtensions;
 using Xunit;
 
-// Death and the result (JOBS.md 5), the vault (6), the trial offer and suggestion (12), the Halloween gift (16) and the
-// special minion with screenshots and sharing (17), played through the example's Player.
+// Death and the result, the vault, the trial offer and suggestion, the Halloween gift and the special minion with
+// screenshots and sharing, played through the example's Player.
 public class ResultTests
 {
 	// Boots a player who has run before (so no tutorial) and owns the Halloween costume unless the setup says otherwise.

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// A run (JOBS.md 2), the tutorial (3), Fury, head start and extra life (4), the debug tools (29), the result hash (30).
+// A run, the tutorial, Fury, head start and extra life, the debug tools, the result hash.
 public class RunTests
 {
 	public static readonly string[] Signs = Enum.GetNames(typeof(RPS));

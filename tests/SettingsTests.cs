@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityExtensions;
 using Xunit;
 
-// Settings, controls, language, leaderboard and news, Everyplay, notifications, settings kept, scenes (JOBS.md 13, 14,
-// 21-25), opened by the buttons that open them on the example.
+// Settings, controls, language, leaderboard and news, Everyplay, notifications, settings kept, scenes, opened by the
+// buttons that open them on the example.
 public class SettingsTests
 {
 	static GameObject Active(string name)

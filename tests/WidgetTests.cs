@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The widgets (JOBS.md 28) over frames: in the game's prefabs that hold them, else on objects that the test builds.
+// The widgets over frames: in the game's prefabs that hold them, else on objects that the test builds.
 public class WidgetTests
 {
 	static Transform Find<T>(string path) where T : Component { return Object.FindObjectOfType<T>().transform.Find(path); }
