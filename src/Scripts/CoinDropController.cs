@@ -35,7 +35,7 @@ public class CoinDropController : MonoBehaviour
     private BetterList<GameObject> m_collectedCoins;
 
     /// <summary>
-    /// Store coins that generated per wave (DMP/Domain Math Problem 59)
+    /// Store coins that generated per wave
     /// </summary>
     private Dictionary<int, int> m_coinDropPerWave;
 
@@ -220,7 +220,7 @@ public class CoinDropController : MonoBehaviour
 
     /// <summary>
     /// Returns if all coins are collected
-    /// (DMP/Domain Math Problem 60. Need to check if player collected all coins between waves)
+    /// Need to check if player collected all coins between waves
     /// </summary>
     /// <returns>True if all coins are collected</returns>
     public bool IsAllCoinsCollected()

@@ -67,7 +67,7 @@ public class CostumeController : PopupController
             m_currentPositions[i] = gPositionX;
             if (gPositionX <= 200f && gPositionX >= -200f)
             {
-                // (DMP/Domain Math Problem 83. Sort list using a hundread of Ids)
+                // Sort list using a hundread of Ids
                 // We don't have separate costumeId Class
                 m_centeredId = m_costumeIds[i];
 
@@ -225,7 +225,7 @@ public class CostumeController : PopupController
 
     /// <summary>
     /// Called by buy button
-    /// Check the item is eqiuped already DMP 73
+    /// Check the item is eqiuped already
     /// </summary>
     public void OnButtonClicked()
     {

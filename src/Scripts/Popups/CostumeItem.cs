@@ -47,7 +47,6 @@ public class CostumeItem : MXDynamicSizeListItem
 
         m_unlocked = Service.Get<ProfileService>().Self.unlockedCostumes.Contains(costumeId);
 
-        // (DMP/Domain Math Problem 83)
         m_special = (costumeId >= 100);
 
         // Change color (Change shader)

@@ -40,7 +40,6 @@ public class Data
     public static string GetInitialHash(int sequenceId, int startTime, int costumeId)
     {
         // Concat strings and return sha1 hex string representation
-        // (DMP\Domain Math Problem 85. Change Hash)
         return Utilities.GetSha1Hex(string.Format("Technical hacking will make the game less fun.-{0}-{1}-{2}-{3}", AppConstants.ClientVersion, sequenceId, costumeId, startTime));
     }
 
@@ -90,7 +89,7 @@ public class Data
                 }
             }
 
-            // (DMP 49) Pay 50 coins when no headstart is owned
+            // Pay 50 coins when no headstart is owned
             if (Service.Get<ProfileService>().Self.headStartCount == 0)
             {
                 coins -= 50;
@@ -101,7 +100,7 @@ public class Data
         // Apply onelife
         if (extralife && Service.Get<ProfileService>().Self.lifeCount == 0)
         {
-            // (DMP/Domain Math Problem 48) Pay 150 coins when no extra life is owned
+            // Pay 150 coins when no extra life is owned
             coins -= 150;
         }
 
